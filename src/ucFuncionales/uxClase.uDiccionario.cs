@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+namespace xCore.ucFuncionales
+{
+  /// <summary>
+  /// Phrases for one language, identified by IdIdioma.
+  /// </summary>
+  public class uDiccionario
+  {
+    public uDiccionario(string idIdioma_)
+    {
+      this._idIdioma = idIdioma_;
+      this._frases = new List<uFrase>();
+    }
+    internal List<uFrase> Frases
+    {
+      get
+      {
+        return this._frases;
+      }
+      set
+      {
+        this._frases = value;
+      }
+    }
+    public string IdIdioma
+    {
+      get
+      {
+        return this._idIdioma;
+      }
+      set
+      {
+        this._idIdioma = value;
+      }
+    }
+    /// <summary>
+    /// Reads masterPath\language&lt;id&gt;.xml, e.g. id "ES" gives "...\languageES.xml". Problems
+    /// accumulate in Mensaje with Correcto false, yet loading goes on. Objeto may hold a partial
+    /// dictionary and is null only when the file is missing.
+    /// </summary>
+    public static uRetornoCargado cargarDiccionario(string idIdioma_)
+    {
+      uRetornoCargado retorno = new uRetornoCargado(true);
+      uDiccionario diccionario = null;
+      string text = uSistema.masterPath + "\\language" + idIdioma_ + ".xml";
+      if (File.Exists(text))
+      {
+        diccionario = new uDiccionario(idIdioma_);
+        XmlDocument cfg = new XmlDocument();
+        // With no resolver, external DTDs and entities are not fetched.
+        cfg.XmlResolver = null;
+        try
+        {
+          cfg.Load(text);
+          // Takes the second top-level node as root, assuming an XML declaration comes first.
+          // Without one this is null and the load falls into the catch.
+          XmlNode xmlNode = cfg.ChildNodes.Item(1);
+          // The cast to XmlElement makes a comment or text node here throw, ending the load.
+          foreach (XmlElement xmlElement in xmlNode)
+          {
+            switch (xmlElement.Name)
+            {
+              case "Version":
+                foreach (XmlAttribute xmlAttribute in xmlElement.Attributes)
+                {
+                  switch (xmlAttribute.Name)
+                  {
+                    case "Core_Version":
+                    case "Core_Build":
+                    case "CoreReleaseDate":
+                      continue;
+                  }
+                  retorno.Correcto = false;
+                  retorno.Mensaje = retorno.Mensaje + "Loading config... Atributo Desconocido: " + xmlAttribute.Name + " en item: " + ((xmlAttribute.ParentNode != null) ? xmlAttribute.ParentNode.Name : "Not identificado");
+                }
+                break;
+              case "translations":
+                // A new dictionary per translations element, so only the last element's phrases
+                // survive.
+                diccionario = new uDiccionario(idIdioma_);
+                foreach (XmlElement xmlElement2 in xmlElement)
+                {
+                  if (xmlElement2.Name == "frase")
+                  {
+                    // Missing attributes yield empty strings. Duplicate idFrase values are kept
+                    // here but make Traducir throw.
+                    diccionario.Frases.Add(new uFrase(xmlElement2.GetAttribute("idFrase"), xmlElement2.GetAttribute("value")));
+                    continue;
+                  }
+                  retorno.Correcto = false;
+                  retorno.Mensaje = retorno.Mensaje + "Loading config... Elemento Desconocido: " + xmlElement2.Name + " en item: " + ((xmlElement2.ParentNode != null) ? xmlElement2.ParentNode.Name : "Not identificado");
+                }
+                break;
+              case "User_Params":
+                break;
+              default:
+                retorno.Correcto = false;
+                retorno.Mensaje = retorno.Mensaje + "Error en fichero de Idioma: " + text + ", contiene un parametro no reconocido: '" + xmlElement.Name + "' que no parece válido";
+                break;
+            }
+          }
+        }
+        catch (Exception ex)
+        {
+          retorno.Correcto = false;
+          retorno.Mensaje = retorno.Mensaje + "Hubo un error al intentar cargar el fichero de Lenguaje: " + idIdioma_ + " -> " + ex.Message;
+        }
+      }
+      else
+      {
+        retorno.Mensaje = retorno.Mensaje + "Fichero de Diccionario: " + idIdioma_ + " -> " + text + " No encontrado";
+        retorno.Correcto = false;
+      }
+      retorno.Objeto = diccionario;
+      return retorno;
+    }
+    /// <summary>
+    /// Returns the "Cant Translate" text when the dictionary list, the language or the phrase is
+    /// missing.
+    /// </summary>
+    public static string Traducir(string idFrase_, string idIdioma_)
+    {
+      string text = "Cant Translate: " + idFrase_ + " -> " + idIdioma_;
+      bool flag = uSistema.diccionarios != null;
+      if (flag)
+      {
+        bool flag2 = uSistema.diccionarios.Count((uDiccionario x) => x.IdIdioma == idIdioma_) > 0;
+        if (flag2)
+        {
+          // Single throws if two dictionaries share a language id or a phrase id repeats.
+          bool flag3 = uSistema.diccionarios.Single((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Count((uFrase x) => x.IdFrase == idFrase_) > 0;
+          if (flag3)
+          {
+            text = uSistema.diccionarios.Single((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Single((uFrase x) => x.IdFrase == idFrase_).Value;
+          }
+        }
+      }
+      return text;
+    }
+    private string _idIdioma;
+    private List<uFrase> _frases;
+  }
+}
