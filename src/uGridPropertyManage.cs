@@ -38,10 +38,13 @@ namespace xCore
 
             if (browsableAttribute != null)
             {
-                // This sets the private "browsable" field of the BrowsableAttribute instance by
-                // reflection. That instance is shared by every object of the same type, so the
-                // change affects them all, not only _objeto.
+                // This sets the private field of the BrowsableAttribute instance by reflection:
+                // "browsable" in .NET Framework, "<Browsable>k__BackingField" in Mono. That
+                // instance is shared by every object of the same type, so the change affects them
+                // all, not only _objeto.
                 FieldInfo isBrowsable = browsableAttribute.GetType().GetField("browsable",
+                                   BindingFlags.NonPublic | BindingFlags.Instance)
+                                   ?? browsableAttribute.GetType().GetField("<Browsable>k__BackingField",
                                    BindingFlags.NonPublic | BindingFlags.Instance);
 
                 // A property without an explicit Browsable attribute may still return a default

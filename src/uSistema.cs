@@ -43,7 +43,7 @@ namespace xCore
 
         public static string hostNTP = "ntp2c.mcc.ac.uk";
 
-        public static List<uDiccionario> diccionarios;
+        public static List<uDiccionario> diccionarios = new List<uDiccionario>();
 
         public static SecurityManage.UserDataAndPrivileges userDataAndPrivileges = new SecurityManage.UserDataAndPrivileges();
 

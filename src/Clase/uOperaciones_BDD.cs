@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using xCore.xMotorSql.postgreSQL;
 namespace xCore.Clase
 {
   public class uOperaciones_BDD

@@ -122,7 +122,7 @@ namespace xCore.Formulario
         {
             if (validar())
             {
-                xCore.Manage.uRetorno ret;
+                uRetorno ret;
 
                 switch ((enumModoForm)paramForm.modo)
                 {
@@ -136,9 +136,9 @@ namespace xCore.Formulario
                         {
                             // Reload the file just written into the shared uSistema.coreConfig, so
                             // the rest of the program sees the saved values and not only this
-                            // form's edited copy. The path joins masterPath and "coreConfig" with
-                            // ".XML", which is the same name passed to SaveCoreConfig.
-                            ret = uSistema.coreConfig.LoadCoreConfig(uSistema.masterPath + @"\coreConfig.XML", ref uSistema.coreConfig);
+                            // form's edited copy. The path is the file SaveCoreConfig wrote:
+                            // masterPath and "coreConfig" with ".xml".
+                            ret = uSistema.coreConfig.LoadCoreConfig(uSistema.masterPath + @"\coreConfig.xml", ref uSistema.coreConfig);
                             if (ret.Correcto)
                             {
 
@@ -255,8 +255,8 @@ namespace xCore.Formulario
 
         private void generarBackup()
         {
-            xCore.Manage.uRetorno ret1 = new uRetorno(true);
-            xCore.Manage.uRetorno ret2 = new uRetorno(true);
+            uRetorno ret1 = new uRetorno(true);
+            uRetorno ret2 = new uRetorno(true);
 
             try
             {

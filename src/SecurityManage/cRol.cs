@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Windows;
 using xCore;
-using xCore.DB;
 
 namespace xCore.SecurityManage
 {

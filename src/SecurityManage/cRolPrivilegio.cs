@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using xCore;
-using xCore.DB;
 
 namespace xCore.SecurityManage
 {

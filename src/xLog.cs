@@ -1,0 +1,39 @@
+namespace xCore
+{
+    /// <summary>
+    /// Base de uLog: una leyenda con su estado.
+    /// </summary>
+    public class xLog
+    {
+        public enum enum_estado
+        {
+            Ok,
+            Aviso,
+            Error
+        }
+
+        private enum_estado estado;
+        private string leyenda;
+
+        public enum_estado Estado
+        {
+            get { return estado; }
+        }
+
+        public string Leyenda
+        {
+            get { return leyenda; }
+        }
+
+        public xLog(string leyenda_)
+        {
+            leyenda = leyenda_;
+        }
+
+        public xLog(enum_estado estado_, string leyenda_)
+        {
+            estado = estado_;
+            leyenda = leyenda_;
+        }
+    }
+}
