@@ -136,6 +136,7 @@ namespace SqlServerStandIn
                 catch (Exception ex)
                 {
                     ErrorSql e = Traducir(ex);
+                    Console.Error.WriteLine("error " + e.Numero + " in: " + sentencias[i]);
                     r.Mensaje(true, e.Numero, e.Clase, e.Message, Servidor);
                     if (e.Data["terminando"] is string fin) r.Mensaje(true, 3013, 16, fin, Servidor);
                     r.Done(token, (ushort)(Respuesta.DoneError | (enProc ? Respuesta.DoneMas : 0)), 0);
@@ -175,7 +176,9 @@ namespace SqlServerStandIn
                 sb.Append(c);
             }
             lista.Add(sb.ToString());
+            // T-SQL needs no ';' between statements: SqlClient ends a KeyInfo query with " SET NO_BROWSETABLE OFF".
             return lista.SelectMany(x => Regex.Split(x, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+                        .SelectMany(x => Regex.Split(x, @"(?<=\S\s+)(?=SET\s+(?:\w+\s+(?:ON|OFF)|TEXTSIZE\s)\b)", RegexOptions.IgnoreCase))
                         .Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
         }
 
