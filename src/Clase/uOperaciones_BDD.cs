@@ -333,9 +333,35 @@ namespace xCore.Clase
       }
       return false;
     }
+    /// <summary>
+    /// Attaches the data file fichero as database bdd through uConexion.cadena_conexion. A failure
+    /// is shown in a message box and gives false.
+    /// </summary>
     public bool attach_BDD_cnn(string bdd, string fichero)
     {
-      return true;
+      string cmdText = "exec sp_attach_db @dbname, @filename1";
+      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(uConexion.cadena_conexion);
+      System.Data.SqlClient.SqlCommand selectCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
+      selectCommand.Parameters.AddWithValue("@dbname", bdd ?? string.Empty);
+      selectCommand.Parameters.AddWithValue("@filename1", fichero ?? string.Empty);
+      try
+      {
+        sqlConnection.Open();
+        selectCommand.ExecuteNonQuery();
+        return true;
+      }
+      catch (Exception ex)
+      {
+        MessageBox.Show(ex.Message, "Error al adjuntar la base", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+      }
+      finally
+      {
+        if (sqlConnection.State == System.Data.ConnectionState.Open)
+        {
+          sqlConnection.Close();
+        }
+      }
+      return false;
     }
     public bool eliminar_BDD_cnn(string bdd, string servidor, string login, string pass)
     {

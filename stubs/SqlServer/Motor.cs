@@ -195,7 +195,8 @@ namespace SqlServerStandIn
             if ((m = Regex.Match(sql, @"^DROP\s+DATABASE\s+" + Nombre + @"$", Ri)).Success) { BorrarBase(s, m.Groups["n"].Value); return null; }
             if ((m = Regex.Match(sql, @"^ALTER\s+DATABASE\s+" + Nombre + @"\s+SET\s+(?<modo>SINGLE_USER|MULTI_USER|RESTRICTED_USER)\b(?<resto>.*)$", Ri)).Success)
             {
-                string bdd = NombreBase(m.Groups["n"].Value) ?? throw NoExiste(m.Groups["n"].Value);
+                string bdd = NombreBase(m.Groups["n"].Value) ?? throw new ErrorSql(5011, "User does not have permission to alter database '" + m.Groups["n"].Value +
+                    "', the database does not exist, or the database is not in a state that allows access checks.", 14);
                 if (m.Groups["modo"].Value.ToUpperInvariant() == "SINGLE_USER" && Regex.IsMatch(m.Groups["resto"].Value, @"ROLLBACK\s+IMMEDIATE", Ri))
                     foreach (Sesion o in Otras(s, bdd)) o.Cerrar();
                 return null;
@@ -401,6 +402,7 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"(?<![\w.])(\[dbo\]|dbo)\s*\.", "", Ri);
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'");
             sql = Regex.Replace(sql, @"\bconvert\s*\(\s*(?<t>\w+(\s*\(\s*[\d\s,]+\))?)\s*,", m => "sqlsrv_convert('" + m.Groups["t"].Value + "',", Ri);
+            sql = Alias(sql);
             Match top = Regex.Match(sql, @"^\s*SELECT\s+(?<d>DISTINCT\s+)?TOP\s*(\(\s*)?(?<n>\d+)(\s*\))?\s+", Ri);
             if (top.Success) sql = "SELECT " + top.Groups["d"].Value + sql.Substring(top.Length) + " LIMIT " + top.Groups["n"].Value;
             if (Regex.IsMatch(sql, @"^\s*CREATE\s+TABLE\b", Ri))
@@ -410,6 +412,24 @@ namespace SqlServerStandIn
                 sql = Regex.Replace(sql, @"\b(NON)?CLUSTERED\b", "", Ri);
             }
             return sql;
+        }
+
+        /// <summary>T-SQL's "alias = expression" items of a SELECT list as "expression AS alias".</summary>
+        private static string Alias(string sql)
+        {
+            Match m = Regex.Match(sql, @"^\s*SELECT\s+(?<lista>.*?)\s+FROM\b", Ri);
+            if (!m.Success) return sql;
+            List<string> items = new List<string>();
+            int nivel = 0, ini = 0;
+            string lista = m.Groups["lista"].Value;
+            for (int i = 0; i <= lista.Length; i++)
+            {
+                if (i == lista.Length || (lista[i] == ',' && nivel == 0)) { items.Add(lista.Substring(ini, i - ini)); ini = i + 1; continue; }
+                if (lista[i] == '(') nivel++;
+                else if (lista[i] == ')') nivel--;
+            }
+            string nueva = string.Join(",", items.Select(x => Regex.Replace(x, @"^\s*(?<a>\w+)\s*=\s*(?<e>.+)$", " ${e} AS ${a}", Ri)));
+            return sql.Substring(0, m.Groups["lista"].Index) + nueva + sql.Substring(m.Groups["lista"].Index + m.Groups["lista"].Length);
         }
 
         private void Procesos(Sesion s)
