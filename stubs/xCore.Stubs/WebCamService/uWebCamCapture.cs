@@ -1,6 +1,7 @@
 // Stand-in for the webcam capture service (WebCamService.uWebCamCapture), for machines without a
-// camera driver. Camera 0 gives 24-bit frames of a moving pattern, each GetBitMap a new one; any
-// other index throws as a missing device does.
+// camera driver. Camera 0 gives 24-bit colour frames of a moving pattern, each GetBitMap a new one;
+// any other index throws as a missing device does. Each pixel takes four bytes (B, G, R, unused),
+// the layout in which Mono's libgdiplus reads a Format24bppRgb buffer that it does not own.
 using System;
 using System.Runtime.InteropServices;
 
@@ -20,7 +21,7 @@ namespace WebCamService
             if (devId != 0) throw new Exception("No video capture devices found at that index!");
             width = width_;
             height = height_;
-            stride = (width * 3 + 3) / 4 * 4;
+            stride = width * 4;
             buffer = Marshal.AllocHGlobal(stride * height);
         }
 
@@ -43,9 +44,9 @@ namespace WebCamService
                 for (int x = 0; x < width; x++)
                 {
                     int v = (x + y + frame * 8) & 0xFF;
-                    fila[x * 3] = (byte)v;
-                    fila[x * 3 + 1] = (byte)(255 - v);
-                    fila[x * 3 + 2] = (byte)(frame * 16);
+                    fila[x * 4] = (byte)v;
+                    fila[x * 4 + 1] = (byte)(255 - v);
+                    fila[x * 4 + 2] = (byte)(frame * 16);
                 }
                 Marshal.Copy(fila, 0, buffer + y * stride, stride);
             }
