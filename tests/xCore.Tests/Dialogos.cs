@@ -16,6 +16,9 @@ namespace xCore.Tests
         private readonly Timer timer = new Timer { Interval = 50 };
         public readonly List<string> Textos = new List<string>();
 
+        /// <summary>The file that an open-file dialog gets, typed into its name box and opened.</summary>
+        public string Fichero;
+
         public Dialogos(params DialogResult[] respuestas_)
         {
             respuestas = new Queue<DialogResult>(respuestas_);
@@ -27,6 +30,12 @@ namespace xCore.Tests
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
+                if (f.GetType().Name == "DialogForm" && f.Visible && Fichero != null)
+                {
+                    f.Controls.OfType<ComboBox>().Last(x => x.GetType() == typeof(ComboBox)).Text = Fichero;
+                    f.Controls.OfType<Button>().Single(x => x.Text == "Open").PerformClick();
+                    continue;
+                }
                 if (f.GetType().Name != "MessageBoxForm" || !f.Visible) continue;
                 FieldInfo texto = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 Textos.Add(texto != null ? (string)texto.GetValue(f) : f.Text);

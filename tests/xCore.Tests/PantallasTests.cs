@@ -114,6 +114,23 @@ namespace xCore.Tests
         }
 
         [Fact]
+        public void APictureChosenFromAFileReachesTheCaller()
+        {
+            using (Carpeta c = new Carpeta())
+            using (Dialogos d = new Dialogos { Fichero = c["foto.jpg"] })
+            {
+                new Bitmap(120, 90).Save(c["foto.jpg"], System.Drawing.Imaging.ImageFormat.Jpeg);
+                List<uParametroForm> retornos = new List<uParametroForm>();
+                ufImageAdquire f = new ufImageAdquire(new uParametroForm(-1, "Foto", false, true, retornos.Add));
+                f.Show();
+                Dialogos.Pulsar(f, "btn_Browse");
+                Assert.True(Esperar(() => f.IsDisposed));
+                Assert.Equal(new Size(120, 90), Assert.IsAssignableFrom<Image>(retornos.First().Objeto).Size);
+                Assert.True(retornos.Last().Cancelo);
+            }
+        }
+
+        [Fact]
         public void WithoutACameraTheCaptureSaysSoAndCloses()
         {
             using (Dialogos d = new Dialogos(DialogResult.OK))
