@@ -63,42 +63,24 @@ namespace SqlServerStandIn
             return cmd.ExecuteScalar();
         }
 
+        /// <summary>One value from master's catalog.</summary>
+        private object Catalogo(string sql, string nombre, object valor)
+        {
+            lock (cerrojo)
+            {
+                using SqliteConnection cn = Conectar(master);
+                return Escalar(cn, sql, (nombre, valor));
+            }
+        }
+
         /// <summary>The catalog's spelling of a database name, or null when there is none.</summary>
-        public string NombreBase(string nombre)
-        {
-            lock (cerrojo)
-            {
-                using SqliteConnection cn = Conectar(master);
-                return Escalar(cn, "SELECT name FROM sysdatabases WHERE name = @n", ("@n", nombre)) as string;
-            }
-        }
+        public string NombreBase(string nombre) => Catalogo("SELECT name FROM sysdatabases WHERE name = @n", "@n", nombre) as string;
 
-        private string Fichero(string nombre)
-        {
-            lock (cerrojo)
-            {
-                using SqliteConnection cn = Conectar(master);
-                return Escalar(cn, "SELECT filename FROM sysdatabases WHERE name = @n", ("@n", nombre)) as string;
-            }
-        }
+        private string Fichero(string nombre) => Catalogo("SELECT filename FROM sysdatabases WHERE name = @n", "@n", nombre) as string;
 
-        private string NombrePorId(long id)
-        {
-            lock (cerrojo)
-            {
-                using SqliteConnection cn = Conectar(master);
-                return Escalar(cn, "SELECT name FROM sysdatabases WHERE dbid = @i", ("@i", id)) as string;
-            }
-        }
+        private string NombrePorId(long id) => Catalogo("SELECT name FROM sysdatabases WHERE dbid = @i", "@i", id) as string;
 
-        private long IdBase(string nombre)
-        {
-            lock (cerrojo)
-            {
-                using SqliteConnection cn = Conectar(master);
-                return Convert.ToInt64(Escalar(cn, "SELECT dbid FROM sysdatabases WHERE name = @n", ("@n", nombre)) ?? 0L);
-            }
-        }
+        private long IdBase(string nombre) => Convert.ToInt64(Catalogo("SELECT dbid FROM sysdatabases WHERE name = @n", "@n", nombre) ?? 0L);
 
         /// <summary>The session's connection: the database as main, master attached, and the T-SQL functions it needs.</summary>
         public SqliteConnection Abrir(string nombre)
