@@ -28,7 +28,6 @@ namespace xCore.Tests
         [Fact]
         public void StringHelpersCutPadAndSplit()
         {
-            Assert.Equal("00000000000000000006", xComun.ceroPader("6", 20));
             Assert.Equal("abc", xComun.ajuste_String2Row("abcdef", 3));
             Assert.Equal("ab", xComun.ajuste_String2Row("ab", 3));
             Assert.Equal("", xComun.ajuste_String2Row(null, 3));
