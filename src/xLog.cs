@@ -15,16 +15,6 @@ namespace xCore
         private enum_estado estado;
         private string leyenda;
 
-        public enum_estado Estado
-        {
-            get { return estado; }
-        }
-
-        public string Leyenda
-        {
-            get { return leyenda; }
-        }
-
         public xLog(string leyenda_)
         {
             leyenda = leyenda_;

@@ -69,7 +69,6 @@ namespace SqlServerStandIn
         private readonly MemoryStream ms = new MemoryStream();
 
         public byte[] ToArray() => ms.ToArray();
-        public bool Vacia => ms.Length == 0;
 
         public void Byte(byte b) => ms.WriteByte(b);
         public void Bytes(byte[] b) => ms.Write(b);

@@ -100,8 +100,6 @@ namespace System.Management
             objetos = objetos_.ToList();
         }
 
-        public int Count { get { return objetos.Count; } }
-
         public IEnumerator GetEnumerator()
         {
             return objetos.GetEnumerator();
