@@ -31,7 +31,6 @@ namespace xCore.Formulario
 
             _coreConfig = coreConfig_;
             propertyGrid_Core.PropertySort = PropertySort.Categorized;
-            propertyGrid_Core.SelectedObject = coreConfig_;
 
             // Hides these properties from the grid so users cannot edit them there. The names must
             // match the property names in uCoreConfig exactly.
@@ -40,6 +39,7 @@ namespace xCore.Formulario
             upm.changeBrowsableAttribute("IdIdioma2", false);
             upm.changeBrowsableAttribute("DirectorioCopiasSeguridad", false);
             upm.changeBrowsableAttribute("IvaDefaultID", false);
+            propertyGrid_Core.SelectedObject = coreConfig_;
 
         }
 

@@ -562,9 +562,8 @@ namespace xCore.SecurityManage
                 if (rol.rolActivo)
                 {
                     rolPrivilegio = BuscarMuchosPrivilegiosAXidRol(rol.idRol);
-                    // When an active role has no links, this returns what was gathered so far and
-                    // the remaining roles are not processed.
-                    if (rolPrivilegio == null) return r;
+                    // An active role with no links adds nothing; the remaining roles are still read.
+                    if (rolPrivilegio == null) continue;
 
                     //Buscamos la lista de todos los privilegios si estan permitidos los provilegios...
                     foreach (cRolPrivilegio item in rolPrivilegio)

@@ -30,6 +30,7 @@ namespace xCore.SecurityManage
                                     count++;
                                 }
                             }
+                            UDP.Roles = UDP.Roles.Take(count).ToArray();
                             // calculos de los privilegios
                             UDP.Privilegios = cRolPrivilegio.CalcularPrivilegios(UDP.Roles);
                         }

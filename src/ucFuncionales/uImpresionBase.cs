@@ -196,7 +196,7 @@ namespace xCore.ucFuncionales
                 // Scale factors that fit the logo in a box (TamX - 20) wide and 28 tall. Example
                 // for the width: TamX 170 and a logo 600 wide give 150 / 600 = 0.25.
                 float ratioX = (_TamX-20) / logo_.Width;              
-                float ratioY = 28 / logo_.Height;
+                float ratioY = 28f / logo_.Height;
                 float ratio;
                 // The smaller factor is used for both axes, so the logo keeps its proportions and
                 // fits both limits.

@@ -45,12 +45,13 @@ namespace xCore.Tests
                 Assert.True(uSistema.cargarDiccionario("P2").Correcto);
             }
             uImpresionBase impresion = new uImpresionBase { idIdioma1 = "P1", idIdioma2 = "P2", Brocha = Brushes.LightBlue };
-            Bitmap logo = new Bitmap(60, 28);
+            Bitmap logo = new Bitmap(300, 100);
             using (Graphics g = Graphics.FromImage(logo)) g.Clear(Color.Red);
             uCentro empresa = new uCentro("001", "Central", "C/ Uno", "C/ Dos", "ES", "911", "Ana", "600", "B123", "Razon", "Comercial", "28001", "a@b.es", "", "u", "u", true, "EUR", "", false);
 
             impresion.generate_cabecera(ref pagina, ref empresa, logo, new PointF(20, 10));
             ColorEn(Color.Red, 40, 20);
+            ColorEn(Color.Red, 112, 36);
             ColorEn(Color.DarkBlue, 60, 10 + 39);
 
             impresion.generate_cabeceraSeccion(ref pagina, "Detalle", new PointF(20, 60), new SizeF(170, 10));

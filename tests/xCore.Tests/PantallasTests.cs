@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -33,6 +32,9 @@ namespace xCore.Tests
 
         private static T Control<T>(Form f, string nombre) where T : Control => (T)f.Controls.Find(nombre, true).Single();
 
+        private static IEnumerable<string> Filas(GridItem item) =>
+            item.GridItems.Cast<GridItem>().SelectMany(i => i.GridItemType == GridItemType.Property ? new[] { i.PropertyDescriptor.Name } : Filas(i));
+
         [Fact]
         public void TheConfigurationScreenHidesFieldsSavesReloadsAndReportsItsClose()
         {
@@ -42,12 +44,18 @@ namespace xCore.Tests
                 uSistema.coreConfig = new uCoreConfig { Servidor = "viejo" };
                 uCoreConfig cfg = CoreConfigTests.Ejemplo(c.Ruta);
                 ModuloPrueba modulo = new ModuloPrueba();
+                string[] ocultos = { "IdIdioma1", "IdIdioma2", "DirectorioCopiasSeguridad", "IvaDefaultID" };
+                // The fields are shown again, as they are before the first screen opens.
+                foreach (string n in ocultos) new uGridPropertyManage(cfg).changeBrowsableAttribute(n, true);
                 ufConfig f = new ufConfig(new uParametroForm(0, "Config", false, true, retornos.Add), cfg, modulo);
                 f.Show();
-                PropertyDescriptorCollection props = TypeDescriptor.GetProperties(cfg);
-                Assert.Equal(new[] { false, false, false, false, true },
-                    new[] { "IdIdioma1", "IdIdioma2", "DirectorioCopiasSeguridad", "IvaDefaultID", "Servidor" }.Select(n => props[n].IsBrowsable));
-                Assert.Same(cfg, Control<PropertyGrid>(f, "propertyGrid_Core").SelectedObject);
+                PropertyGrid grid = Control<PropertyGrid>(f, "propertyGrid_Core");
+                GridItem raiz = grid.SelectedGridItem;
+                while (raiz.Parent != null) raiz = raiz.Parent;
+                List<string> filas = Filas(raiz).ToList();
+                Assert.Contains("Servidor", filas);
+                Assert.Empty(filas.Intersect(ocultos));
+                Assert.Same(cfg, grid.SelectedObject);
                 Assert.Equal(3, Control<TabControl>(f, "tab_ConfigPages").TabPages.Count);
 
                 using (Dialogos d = new Dialogos(DialogResult.OK))

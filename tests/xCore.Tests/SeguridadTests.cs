@@ -88,6 +88,21 @@ namespace xCore.Tests
         }
 
         [Fact]
+        public void SignInReadsEveryActiveRoleAndSkipsLinksToDeletedRoles()
+        {
+            Privilegio(101, "Ventas", "cFactura", "Crear");
+            Privilegio(102, "Ventas", "cFactura", "Borrar");
+            Alta("login3", true, ("LR6", "001", true, new long[0]), ("LR7", "002", true, new long[] { 101, 102 }), ("LR8", "003", true, new long[0]));
+            cRol fantasma = cRol.Buscar("LR8");
+            Ok(cRol.Borrar(ref fantasma));
+
+            UserDataAndPrivileges udp = new cUserSecutiry().Login("login3", "clave");
+            Assert.Equal(new[] { "LR6", "LR7" }, udp.Roles.Select(r => r.idRol));
+            Assert.Equal(new[] { "101 002", "102 002" }, udp.Privilegios.Select(p => p.idPrivilegio + " " + p.IdCentro).OrderBy(x => x));
+            Assert.True(udp.tieneDerechos("cFactura", "Borrar").Tiene);
+        }
+
+        [Fact]
         public void PrivilegesSkipInactiveRolesAndLinksToMissingPrivileges()
         {
             Privilegio(201, "M", "c", "m");
