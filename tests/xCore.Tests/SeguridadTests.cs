@@ -85,20 +85,15 @@ namespace xCore.Tests
             Assert.Null(new cUserSecutiry().Login("login1", "otra").Usuario);
             Assert.Null(new cUserSecutiry().Login("login2", "clave").Usuario);
             Assert.Null(new cUserSecutiry().Login("nadie", "clave").Usuario);
-        }
 
-        [Fact]
-        public void SignInReadsEveryActiveRoleAndSkipsLinksToDeletedRoles()
-        {
-            Privilegio(101, "Ventas", "cFactura", "Crear");
-            Privilegio(102, "Ventas", "cFactura", "Borrar");
+            // A first active role with no privileges and a link to a deleted role.
             Alta("login3", true, ("LR6", "001", true, new long[0]), ("LR7", "002", true, new long[] { 101, 102 }), ("LR8", "003", true, new long[0]));
             cRol fantasma = cRol.Buscar("LR8");
             Ok(cRol.Borrar(ref fantasma));
 
-            UserDataAndPrivileges udp = new cUserSecutiry().Login("login3", "clave");
+            udp = new cUserSecutiry().Login("login3", "clave");
             Assert.Equal(new[] { "LR6", "LR7" }, udp.Roles.Select(r => r.idRol));
-            Assert.Equal(new[] { "101 002", "102 002" }, udp.Privilegios.Select(p => p.idPrivilegio + " " + p.IdCentro).OrderBy(x => x));
+            Assert.Equal(new[] { "101 002", "102 002" }, udp.Privilegios.Select(x => x.idPrivilegio + " " + x.IdCentro).OrderBy(x => x));
             Assert.True(udp.tieneDerechos("cFactura", "Borrar").Tiene);
         }
 
