@@ -80,12 +80,12 @@ namespace xCore.SecurityManage
             get
             {
                 if (index == 0) { return idPrivilegio.ToString(); }
-                if (index == 1) { return modulo.ToString(); }
-                if (index == 2) { return clase.ToString(); }
-                if (index == 3) { return metodoAccion.ToString(); }
+                if (index == 1) { return modulo ?? ""; }
+                if (index == 2) { return clase ?? ""; }
+                if (index == 3) { return metodoAccion ?? ""; }
                 if (index == 4) { return privilegioCaduca.ToString(); }
                 if (index == 5) { return diasValidez.ToString(); }
-                if (index == 6) { return descripcion.ToString(); }
+                if (index == 6) { return descripcion ?? ""; }
                 return "";
             }
         }
@@ -100,12 +100,12 @@ namespace xCore.SecurityManage
                 // Names must match the property names exactly, including case; an unknown name
                 // gives an empty string.
                 if (index == "idPrivilegio") { return idPrivilegio.ToString(); }
-                if (index == "modulo") { return modulo.ToString(); }
-                if (index == "clase") { return clase.ToString(); }
-                if (index == "metodoAccion") { return metodoAccion.ToString(); }
+                if (index == "modulo") { return modulo ?? ""; }
+                if (index == "clase") { return clase ?? ""; }
+                if (index == "metodoAccion") { return metodoAccion ?? ""; }
                 if (index == "privilegioCaduca") { return privilegioCaduca.ToString(); }
                 if (index == "diasValidez") { return diasValidez.ToString(); }
-                if (index == "descripcion") { return descripcion.ToString(); }
+                if (index == "descripcion") { return descripcion ?? ""; }
                 return "";
             }
         }
@@ -232,7 +232,7 @@ namespace xCore.SecurityManage
             r["metodoAccion"] = xComun.ajuste_String2Row(ocPrivilegio.metodoAccion, 50);
             r["privilegioCaduca"] = ocPrivilegio.privilegioCaduca;
             r["diasValidez"] = ocPrivilegio.diasValidez;
-            r["descripcion"] = xComun.ajuste_String2Row(ocPrivilegio.descripcion, 16);
+            r["descripcion"] = ocPrivilegio.descripcion ?? "";
         }
 
 
@@ -295,7 +295,7 @@ namespace xCore.SecurityManage
             // HasRows is true as soon as the query yields at least one row; no row is actually
             // read.
             bool correcto = false;
-            SqlConnection conn = new SqlConnection(uConexion.cadena_conexion);
+            using SqlConnection conn = new SqlConnection(uConexion.cadena_conexion);
 
             string cadenaSql = "SELECT * FROM Privilegio WHERE (idPrivilegio = " + idPrivilegio_.ToString() + ")";
 
@@ -347,7 +347,7 @@ namespace xCore.SecurityManage
             myDataAdapter.UpdateCommand.Parameters.Add("@metodoAccion", SqlDbType.Char, 50, "metodoAccion");
             myDataAdapter.UpdateCommand.Parameters.Add("@privilegioCaduca", SqlDbType.Bit, 1, "privilegioCaduca");
             myDataAdapter.UpdateCommand.Parameters.Add("@diasValidez", SqlDbType.Int, 4, "diasValidez");
-            myDataAdapter.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 16, "descripcion");
+            myDataAdapter.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 0, "descripcion");
             try
             {
                 // If the lookup itself fails, an error is returned straight away and no insert is
@@ -433,7 +433,7 @@ namespace xCore.SecurityManage
             myDataAdapter.UpdateCommand.Parameters.Add("@metodoAccion", SqlDbType.Char, 50, "metodoAccion");
             myDataAdapter.UpdateCommand.Parameters.Add("@privilegioCaduca", SqlDbType.Bit, 1, "privilegioCaduca");
             myDataAdapter.UpdateCommand.Parameters.Add("@diasValidez", SqlDbType.Int, 4, "diasValidez");
-            myDataAdapter.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 16, "descripcion");
+            myDataAdapter.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 0, "descripcion");
             try
             {
                 myDataAdapter.Fill(myTable);
@@ -507,7 +507,7 @@ namespace xCore.SecurityManage
             myDataAdapter.InsertCommand.Parameters.Add("@metodoAccion", SqlDbType.Char, 50, "metodoAccion");
             myDataAdapter.InsertCommand.Parameters.Add("@privilegioCaduca", SqlDbType.Bit, 1, "privilegioCaduca");
             myDataAdapter.InsertCommand.Parameters.Add("@diasValidez", SqlDbType.Int, 4, "diasValidez");
-            myDataAdapter.InsertCommand.Parameters.Add("@descripcion", SqlDbType.Text, 16, "descripcion");
+            myDataAdapter.InsertCommand.Parameters.Add("@descripcion", SqlDbType.Text, 0, "descripcion");
 
             try
             {
@@ -618,7 +618,7 @@ namespace xCore.SecurityManage
             long nuevo = 1;
             using (SqlConnection conn = new SqlConnection(uConexion.cadena_conexion))
             {
-                string cadenaSql = "SELECT top 1 idPrivilegio FROM Privilegio WHERE (idPrivilegio = " + idPrivilegio_.ToString() + ") order by idPrivilegio desc ";
+                string cadenaSql = "SELECT top 1 idPrivilegio FROM Privilegio order by idPrivilegio desc ";
                 conn.Open();
                 SqlCommand cmd = new SqlCommand(cadenaSql, conn);
                 SqlDataReader reader = cmd.ExecuteReader();

@@ -124,7 +124,7 @@ namespace xCore.SecurityManage
             r["idRol"] = xComun.ajuste_String2Row(ocRol.idRol, 20);
             r["idCentro"] = xComun.ajuste_String2Row(ocRol.idCentro, 3);
             r["rolActivo"] = ocRol.rolActivo;
-            r["descripcion"] = xComun.ajuste_String2Row(ocRol.descripcion, 16);
+            r["descripcion"] = ocRol.descripcion ?? "";
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace xCore.SecurityManage
         public static bool existe(string idRol_, string idCentro_)
         {
             bool b = false;
-            SqlConnection sql_cnn = new SqlConnection(uConexion.cadena_conexion);
+            using SqlConnection sql_cnn = new SqlConnection(uConexion.cadena_conexion);
             string SQL = "SELECT * FROM Rol WHERE (idRol = @idRol and idCentro = @idCentro)";
 
             sql_cnn.Open();
@@ -250,7 +250,7 @@ namespace xCore.SecurityManage
             // Only a row whose state is Modified triggers this command. cRol2row assigns every
             // column, so the fetched row is always marked modified, even when the values are
             // unchanged.
-            da.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 16, "descripcion");
+            da.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 0, "descripcion");
 
             try
             {
@@ -332,7 +332,7 @@ namespace xCore.SecurityManage
             da.UpdateCommand.Parameters.Add("@idRol", SqlDbType.Char, 20, "idRol");
             da.UpdateCommand.Parameters.Add("@idCentro", SqlDbType.Char, 3, "idCentro");
             da.UpdateCommand.Parameters.Add("@rolActivo", SqlDbType.Bit, 1, "rolActivo");
-            da.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 16, "descripcion");
+            da.UpdateCommand.Parameters.Add("@descripcion", SqlDbType.Text, 0, "descripcion");
 
             try
             {
@@ -414,7 +414,7 @@ namespace xCore.SecurityManage
             da.InsertCommand.Parameters.Add("@idRol", SqlDbType.Char, 20, "idRol");
             da.InsertCommand.Parameters.Add("@idCentro", SqlDbType.Char, 3, "idCentro");
             da.InsertCommand.Parameters.Add("@rolActivo", SqlDbType.Bit, 1, "rolActivo");
-            da.InsertCommand.Parameters.Add("@descripcion", SqlDbType.Text, 16, "descripcion");
+            da.InsertCommand.Parameters.Add("@descripcion", SqlDbType.Text, 0, "descripcion");
 
 
 
@@ -530,20 +530,18 @@ namespace xCore.SecurityManage
         }
 
         /// <summary>
-        /// Filters on the exact key, so it only finds the given idRol itself. The result is that
-        /// value plus one, or "1" when there is no match, padded by ceroPader to 20. Example:
-        /// stored "5" gives "6" before padding. A non-numeric idRol makes Convert.ToInt64 throw.
+        /// The highest numeric idRol of the centre plus one, or "1" when the centre has none,
+        /// padded by ceroPader to 20. Example: stored "5" gives "6" before padding.
         /// </summary>
         public static string devolverNuevoIdcRol(string idRol_, string idCentro_)
         {
             string s = "1";
             using (SqlConnection sql_cnn = new SqlConnection(uConexion.cadena_conexion))
             {
-                string SQL = "SELECT top 1 idRol FROM Rol WHERE (idRol = @idRol and idCentro = @idCentro) order by idRol desc ";
+                string SQL = "SELECT top 1 idRol FROM Rol WHERE (ISNUMERIC(idRol) = 1 and idCentro = @idCentro) order by idRol desc ";
 
                 sql_cnn.Open();
                 SqlCommand sql_cmd = new SqlCommand(SQL, sql_cnn);
-                sql_cmd.Parameters.AddWithValue("@idRol", idRol_ ?? "");
                 sql_cmd.Parameters.AddWithValue("@idCentro", idCentro_ ?? "");
                 SqlDataReader dataReader = sql_cmd.ExecuteReader();
 

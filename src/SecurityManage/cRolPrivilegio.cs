@@ -148,7 +148,7 @@ namespace xCore.SecurityManage
         public static bool existe(string idRol_, long idPrivilegio_)
         {
             bool b = false;
-            SqlConnection sql_cnn = new SqlConnection(uConexion.cadena_conexion);
+            using SqlConnection sql_cnn = new SqlConnection(uConexion.cadena_conexion);
             string SQL = "SELECT * FROM RolPrivilegio WHERE (idRol = @idRol and idPrivilegio = " + idPrivilegio_.ToString() + ")";
 
             sql_cnn.Open();
@@ -461,19 +461,17 @@ namespace xCore.SecurityManage
         }
 
         /// <summary>
-        /// Matches the exact key, so it returns the given idRol plus one when the link exists,
-        /// otherwise "1", padded to 20. A non-numeric idRol throws in Convert.ToInt64.
+        /// The highest numeric idRol of the table plus one, or "1" when there is none, padded to 20.
         /// </summary>
         public static string devolverNuevoIdcRolPrivilegio(string idRol_, long idPrivilegio_)
         {
             string s = "1";
             using (SqlConnection sql_cnn = new SqlConnection(uConexion.cadena_conexion))
             {
-                string SQL = "SELECT top 1 idRol FROM RolPrivilegio WHERE (idRol = @idRol and idPrivilegio = " + idPrivilegio_.ToString() + ") order by idRol desc ";
+                string SQL = "SELECT top 1 idRol FROM RolPrivilegio WHERE (ISNUMERIC(idRol) = 1) order by idRol desc ";
 
                 sql_cnn.Open();
                 SqlCommand sql_cmd = new SqlCommand(SQL, sql_cnn);
-                sql_cmd.Parameters.AddWithValue("@idRol", idRol_ ?? "");
                 SqlDataReader dataReader = sql_cmd.ExecuteReader();
 
                 if (dataReader.HasRows)

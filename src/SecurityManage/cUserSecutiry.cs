@@ -11,7 +11,7 @@ namespace xCore.SecurityManage
             if (cUsuario.existe(idUsuario))
             {
                 UDP.Usuario = cUsuario.Buscar(idUsuario);
-                if (UDP.Usuario.password.Trim() == pass.Trim())
+                if (UDP.Usuario.password == pass.TrimEnd())
                 {
                     if (UDP.Usuario.usuarioActivo)
                     {
@@ -230,7 +230,7 @@ namespace xCore.SecurityManage
                                     if (item.privilegioCaduca)
                                     {
                                         //calculamos la caducidad, la fecha de hoy + los dias de validez del privilegio
-                                        if (uSistema.FechaActual().AddDays(item.diasValidez) <= fecha_)
+                                        if (uSistema.FechaActual().AddDays(item.diasValidez) >= fecha_)
                                         {
                                             derecho.Mensaje = "Tiene privilegios";
                                             derecho.DiasValidez = nuevo_array2[0].diasValidez;

@@ -170,7 +170,7 @@ namespace xCore.SecurityManage
             }
             try
             {
-            	ocUsuario.password = Convert.ToString(r["password"]).Trim();
+            	ocUsuario.password = Convert.ToString(r["password"]).TrimEnd();
             }
             catch (Exception e)
             {
@@ -232,7 +232,7 @@ namespace xCore.SecurityManage
         public static bool existe(string idUsuario_)
         {
             bool existe = false;
-            SqlConnection objConn = new SqlConnection(uConexion.cadena_conexion);
+            using SqlConnection objConn = new SqlConnection(uConexion.cadena_conexion);
             string sql = "SELECT * FROM Usuario WHERE (idUsuario = @idUsuario)";
             objConn.Open();
             SqlCommand objCmdSelect = new SqlCommand(sql, objConn);
@@ -514,11 +514,10 @@ namespace xCore.SecurityManage
             {
                 string sql = "SELECT top 1 idUsuario " +
             "FROM Usuario " +
-            "WHERE (idUsuario = @idUsuario) order by idUsuario desc " ;
+            "WHERE (ISNUMERIC(idUsuario) = 1) order by idUsuario desc " ;
 
                     objConn.Open();
                     SqlCommand objCmdSelect = new SqlCommand(sql, objConn);
-                    objCmdSelect.Parameters.AddWithValue("@idUsuario", idUsuario_ ?? "");
                     SqlDataReader objResult = objCmdSelect.ExecuteReader();
                     if (objResult.HasRows)
                     {
@@ -538,7 +537,7 @@ namespace xCore.SecurityManage
 
         public override string ToString()
         {
-            return _idUsuario.ToString();
+            return _idUsuario ?? "";
         }
 
         #endregion

@@ -64,7 +64,7 @@ namespace xCore.SecurityManage
         {
             // Only HasRows is used; the reader and connection are opened for a yes/no answer.
             bool bexiste = false;
-            SqlConnection cn_local = new SqlConnection(uConexion.cadena_conexion);
+            using SqlConnection cn_local = new SqlConnection(uConexion.cadena_conexion);
             // Onpen the connection to Sql Server
             //cartucho de sql que lee los datos desde las tablas
             String cmd_sel = @"SELECT * FROM UsuarioRol WHERE (idUsuario = @idUsuario and idRol = @idRol)";
@@ -274,18 +274,16 @@ namespace xCore.SecurityManage
         /// <returns>string</returns>
         public static string  devolverNuevoIdcUsuarioRol( string idUsuario_, string idRol_)
         {
-            // Starts at "1" for the case where no row matches.
+            // Starts at "1" for the case where the table holds no numeric id.
             string id = "1";
             using (SqlConnection cn_local = new SqlConnection(uConexion.cadena_conexion))
             {
 
                 //cartucho de sql que lee los datos desde las tablas
-                String cmd_sel = @"SELECT top 1 idUsuario FROM UsuarioRol WHERE (idUsuario = @idUsuario and idRol = @idRol) order by idUsuario desc ";
+                String cmd_sel = @"SELECT top 1 idUsuario FROM UsuarioRol WHERE (ISNUMERIC(idUsuario) = 1) order by idUsuario desc ";
                 // Open the connection
                 cn_local.Open();
                 SqlCommand cm = new SqlCommand(cmd_sel, cn_local);
-                cm.Parameters.AddWithValue("@idUsuario", idUsuario_ ?? "");
-                cm.Parameters.AddWithValue("@idRol", idRol_ ?? "");
                 SqlDataReader dr_local = cm.ExecuteReader();
 
 

@@ -90,6 +90,8 @@ namespace SqlServerStandIn
             cn.CreateFunction("getdate", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv));
             cn.CreateFunction<string, object, object>("sqlsrv_convert", Convertir);
             cn.CreateFunction<long, string>("db_name", id => NombrePorId(id));
+            cn.CreateFunction<object, long>("isnumeric", v => v is long || v is double ||
+                double.TryParse(Convert.ToString(v, Inv), NumberStyles.Any, Inv, out _) ? 1 : 0);
             return cn;
         }
 

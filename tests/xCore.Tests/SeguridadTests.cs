@@ -83,6 +83,7 @@ namespace xCore.Tests
             Assert.False(udp.tieneDerechos("cFactura", "Borrar").Tiene);
 
             Assert.Null(new cUserSecutiry().Login("login1", "otra").Usuario);
+            Assert.Null(new cUserSecutiry().Login("login1", " clave").Usuario);
             Assert.Null(new cUserSecutiry().Login("login2", "clave").Usuario);
             Assert.Null(new cUserSecutiry().Login("nadie", "clave").Usuario);
 
@@ -154,10 +155,10 @@ namespace xCore.Tests
             udp.Privilegios = new[] { Ext("Ventas", "cFactura", "Anular", "001", true, 10) };
             cModulo ventas = new cModulo("Ventas");
             DateTime hoy = uSistema.FechaActual();
-            uDerecho d = udp.tieneDerechosDiasValidez(ventas, "cFactura", "Anular", "001", hoy.AddDays(11));
+            uDerecho d = udp.tieneDerechosDiasValidez(ventas, "cFactura", "Anular", "001", hoy.AddDays(9));
             Assert.True(d.Tiene);
             Assert.Equal(10, d.DiasValidez);
-            d = udp.tieneDerechosDiasValidez(ventas, "cFactura", "Anular", "001", hoy.AddDays(9));
+            d = udp.tieneDerechosDiasValidez(ventas, "cFactura", "Anular", "001", hoy.AddDays(11));
             Assert.False(d.Tiene);
             Assert.Equal("No tiene privilegios en este metodo/accion o han caducado", d.Mensaje);
 
@@ -173,6 +174,7 @@ namespace xCore.Tests
             Ok(cUsuario.CrearDA(ref u));
             Assert.True(cUsuario.existe("00000000000000000005"));
             Assert.Equal("00000000000000000006", cUsuario.devolverNuevoIdcUsuario("00000000000000000005"));
+            Assert.Equal("00000000000000000006", cUsuario.devolverNuevoIdcUsuario("00000000000000000001"));
             u.nombreUsuario = "Ana Maria";
             Ok(cUsuario.ModificarDA(ref u));
             Assert.Equal("Ana Maria", cUsuario.Buscar("00000000000000000005").nombreUsuario);
@@ -194,12 +196,13 @@ namespace xCore.Tests
             Ok(cRol.CrearDA(ref r));
             Assert.True(cRol.existe("00000000000000000007", "003"));
             Assert.False(cRol.existe("00000000000000000007", "004"));
-            Assert.Equal("00000000000000000008", cRol.devolverNuevoIdcRol("00000000000000000007", "003"));
-            r.descripcion = "Caja 2";
+            Assert.Equal("00000000000000000008", cRol.devolverNuevoIdcRol("00000000000000000001", "003"));
+            Assert.Equal("00000000000000000001", cRol.devolverNuevoIdcRol("00000000000000000007", "004"));
+            r.descripcion = "Caja 2 de la tienda del centro";
             r.rolActivo = false;
             Ok(cRol.ModificarDA(ref r));
             cRol leido = cRol.Buscar("00000000000000000007");
-            Assert.Equal(new object[] { "Caja 2", false }, new object[] { leido.descripcion, leido.rolActivo });
+            Assert.Equal(new object[] { "Caja 2 de la tienda del centro", false }, new object[] { leido.descripcion, leido.rolActivo });
             Assert.Single(cRol.BuscarMuchos("00000000000000000007", "003"));
             Ok(cRol.Borrar(ref r));
             Assert.Null(cRol.Buscar("00000000000000000007", "003"));
@@ -210,16 +213,16 @@ namespace xCore.Tests
         [Fact]
         public void PrivilegesAreCreatedReadChangedAndDeleted()
         {
-            cPrivilegio p = new cPrivilegio(501, "Ventas", "cFactura", "Crear", true, 30, "Alta");
+            cPrivilegio p = new cPrivilegio(501, "Ventas", "cFactura", "Crear", true, 30, "Alta de facturas de venta");
             Ok(cPrivilegio.CrearDA(ref p));
             Assert.True(cPrivilegio.existe(501));
             Assert.Equal(502, cPrivilegio.devolverNuevoIdcPrivilegio(501));
-            Assert.Equal(1, cPrivilegio.devolverNuevoIdcPrivilegio(599));
+            Assert.Equal(502, cPrivilegio.devolverNuevoIdcPrivilegio(1));
             p.diasValidez = 60;
             p.metodoAccion = "Anular";
             Ok(cPrivilegio.ModificarDA(ref p));
             cPrivilegio leido = cPrivilegio.Buscar(501);
-            Assert.Equal(new object[] { "Ventas", "cFactura", "Anular", true, 60, "Alta" },
+            Assert.Equal(new object[] { "Ventas", "cFactura", "Anular", true, 60, "Alta de facturas de venta" },
                 new object[] { leido.modulo, leido.clase, leido.metodoAccion, leido.privilegioCaduca, leido.diasValidez, leido.descripcion });
             Assert.Single(cPrivilegio.BuscarMuchos(501));
             Ok(cPrivilegio.Borrar(ref p));
@@ -234,7 +237,7 @@ namespace xCore.Tests
             cRolPrivilegio rp = new cRolPrivilegio("00000000000000000009", 601);
             Ok(cRolPrivilegio.CrearDA(ref rp));
             Assert.True(cRolPrivilegio.existe("00000000000000000009", 601));
-            Assert.Equal("00000000000000000010", cRolPrivilegio.devolverNuevoIdcRolPrivilegio("00000000000000000009", 601));
+            Assert.Equal("00000000000000000010", cRolPrivilegio.devolverNuevoIdcRolPrivilegio("00000000000000000001", 1));
             Ok(cRolPrivilegio.ModificarDA(ref rp));
             Assert.Equal(601, cRolPrivilegio.Buscar("00000000000000000009", 601).idPrivilegio);
             Assert.Single(cRolPrivilegio.BuscarMuchos("00000000000000000009", 601));
@@ -250,7 +253,7 @@ namespace xCore.Tests
             cUsuarioRol ur = new cUsuarioRol("00000000000000000011", "00000000000000000012");
             Ok(cUsuarioRol.CrearDA(ref ur));
             Assert.True(cUsuarioRol.existe("00000000000000000011", "00000000000000000012"));
-            Assert.Equal("00000000000000000012", cUsuarioRol.devolverNuevoIdcUsuarioRol("00000000000000000011", "00000000000000000012"));
+            Assert.Equal("00000000000000000012", cUsuarioRol.devolverNuevoIdcUsuarioRol("00000000000000000001", "x"));
             Ok(cUsuarioRol.ModificarDA(ref ur));
             Assert.Equal("00000000000000000012", cUsuarioRol.Buscar("00000000000000000011", "00000000000000000012").idRol);
             Assert.Single(cUsuarioRol.BuscarMuchosRolesUsuarioXidUsuario("00000000000000000011"));
