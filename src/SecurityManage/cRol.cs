@@ -115,9 +115,8 @@ namespace xCore.SecurityManage
         }
 
         /// <summary>
-        /// Strings are passed through ajuste_String2Row with the widths 20, 3 and 16. These are the
-        /// same sizes declared on the command parameters below, so the row and the parameters must
-        /// stay in step.
+        /// idRol and idCentro are passed through ajuste_String2Row with the widths 20 and 3, the
+        /// same sizes declared on the command parameters below; the text descripcion is kept whole.
         /// </summary>
         private static void cRol2row(cRol ocRol, System.Data.DataRow r)
         {
