@@ -57,7 +57,7 @@ namespace xCore.SecurityManage
             {
                 int lessSize = 0, moreSize = mobjCryptoService.LegalKeySizes[0].MinSize;
 
-                while (Key.Length * 8 > moreSize) // Ajustar el tamaño del Array
+                while (Key.Length * 8 > moreSize && moreSize < mobjCryptoService.LegalKeySizes[0].MaxSize) // Ajustar el tamaño del Array
                 {
                     lessSize = moreSize;
                     moreSize += mobjCryptoService.LegalKeySizes[0].SkipSize;
@@ -132,30 +132,30 @@ namespace xCore.SecurityManage
 
             #region nuevo string
 
-            byte[] temp = new byte[128];
             byte[] ts = System.Text.Encoding.ASCII.GetBytes(Source);
+            byte[] temp = new byte[Math.Max(128, ts.Length)];
             ts.CopyTo(temp, 0);
 
             ts = temp;
 
             #endregion
 
-            MemoryStream ms = new MemoryStream();
+            using MemoryStream ms = new MemoryStream();
 
             byte[] bytes = GetLegalKey(Key);
             mobjCryptoService.Key = bytes;
             mobjCryptoService.Mode = CipherMode.CBC;
             mobjCryptoService.IV = GetLegalIV();
-            ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor();
-            CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
+            using ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor();
+            using CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
 
             cs.Write(ts, 0, ts.Length);
             cs.FlushFinalBlock();
-            byte[] encryptedBytes = ms.GetBuffer();
+            byte[] encryptedBytes = ms.ToArray();
             int totalLen = encryptedBytes.Length;
-            string prova = Decrypt(Convert.ToBase64String(encryptedBytes, 0, totalLen), Key);
+            string prova = old_Decrypt(Convert.ToBase64String(encryptedBytes, 0, totalLen), Key);
 
-            return "";
+            return Convert.ToBase64String(encryptedBytes, 0, totalLen);
         }
 
         public string old_Decrypt(string Source, string Key)
@@ -168,14 +168,15 @@ namespace xCore.SecurityManage
                 mobjCryptoService.Key = RealKey;
                 mobjCryptoService.IV = GetLegalIV();
                 mobjCryptoService.Mode = CipherMode.CBC;
-                ICryptoTransform decrypto = mobjCryptoService.CreateDecryptor();
-                CryptoStream cs = new CryptoStream(ms, decrypto, CryptoStreamMode.Read);
-                StreamReader sr = new StreamReader(cs);
-                return sr.ReadToEnd();
+                using ICryptoTransform decrypto = mobjCryptoService.CreateDecryptor();
+                using CryptoStream cs = new CryptoStream(ms, decrypto, CryptoStreamMode.Read);
+                using StreamReader sr = new StreamReader(cs);
+                // old_Encrypt pads the text with zero bytes up to 128
+                return sr.ReadToEnd().TrimEnd('\0');
             }
             catch (Exception e)
             {
-                return e.Message;
+                return null;
             }
         }
 

@@ -41,6 +41,16 @@ namespace xCore.Tests
             try { otro = enc.Decrypt(cifrado, "clave2"); }
             catch (System.Security.Cryptography.CryptographicException) { otro = null; }
             Assert.NotEqual("texto de prueba", otro);
+
+            // The older form pads the text to 128 bytes and gives Base64 text.
+            string largo = new string('x', 200);
+            Assert.Equal("texto de prueba", enc.old_Decrypt(enc.old_Encrypt("texto de prueba", "clave1"), "clave1"));
+            Assert.Equal(largo, enc.old_Decrypt(enc.old_Encrypt(largo, "clave1"), "clave1"));
+            Assert.Null(enc.old_Decrypt(enc.old_Encrypt(largo, "clave1"), "clave2"));
+            // A DES key longer than its 8 bytes is refused, not looked for forever.
+            var des = System.Threading.Tasks.Task.Run(() => new cEncrypt(cEncrypt.SymmProvEnum.DES).old_Decrypt("AAAA", "clave larga"));
+            Assert.True(des.Wait(5000));
+            Assert.Null(des.Result);
         }
     }
 }
