@@ -161,6 +161,7 @@ namespace xCore
         /// </summary>
         public cBusqueda(string sqlQuery_, ref DataGrid dataGridBusqueda_, string cadenaConexion_)
         {
+            _sqlQuery = sqlQuery_;
             _cadenaConexion = cadenaConexion_;
             _dataGridBusqueda = dataGridBusqueda_;
             dataGridAdjust(ref dataGridBusqueda_, 5);
@@ -182,7 +183,7 @@ namespace xCore
             try
             {
 
-                SqlConnection dbcon = new SqlConnection(CadenaConexion);
+                using SqlConnection dbcon = new SqlConnection(CadenaConexion);
                 SqlCommand dbcmd = new SqlCommand(getQuery, dbcon);
                 dbcon.Open();
 

@@ -159,69 +159,68 @@ namespace xCore
             	// outside 0-19 returns an empty string.
             	if (index == 0)
 				{
-				    // A string field that is null throws NullReferenceException here, since each
-				    // branch calls ToString on it.
-				    return idCentro.ToString();
+				    // A string field that is null gives an empty string.
+				    return idCentro ?? "";
 			 	}
 				else if (index == 1)
 				{
-				    return Descripcion.ToString();
+				    return Descripcion ?? "";
 			 	}
 				else if (index == 2)
 				{
-				    return Direccion1.ToString();
+				    return Direccion1 ?? "";
 			 	}
 				else if (index == 3)
 				{
-				    return Direccion2.ToString();
+				    return Direccion2 ?? "";
 			 	}
 				else if (index == 4)
 				{
-				    return IdPais.ToString();
+				    return IdPais ?? "";
 			 	}
 				else if (index == 5)
 				{
-				    return Telefono.ToString();
+				    return Telefono ?? "";
 			 	}
 				else if (index == 6)
 				{
-				    return PersonaContacto.ToString();
+				    return PersonaContacto ?? "";
 			 	}
 				else if (index == 7)
 				{
-				    return Celular.ToString();
+				    return Celular ?? "";
 			 	}
 				else if (index == 8)
 				{
-				    return CIF.ToString();
+				    return CIF ?? "";
 			 	}
 				else if (index == 9)
 				{
-				    return RazonSocial.ToString();
+				    return RazonSocial ?? "";
 			 	}
 				else if (index == 10)
 				{
-				    return NombreComercial.ToString();
+				    return NombreComercial ?? "";
 			 	}
 				else if (index == 11)
 				{
-				    return CodigoPostal.ToString();
+				    return CodigoPostal ?? "";
 			 	}
 				else if (index == 12)
 				{
-				    return Email.ToString();
+				    return Email ?? "";
 			 	}
 				else if (index == 13)
 				{
-				    return TextoLateralFactura.ToString();
+				    return TextoLateralFactura ?? "";
 			 	}
 				else if (index == 14)
 				{
-				    return idUsuarioCreo.ToString();
+				    return idUsuarioCreo ?? "";
 			 	}
 				else if (index == 15)
 				{
-				    return idUsuarioModifico.ToString();
+				    return idUsuarioModifico ?? "";
 			 	}
 				else if (index == 16)
 				{
@@ -230,11 +229,11 @@ namespace xCore
 			 	}
 				else if (index == 17)
 				{
-				    return idMoneda.ToString();
+				    return idMoneda ?? "";
 			 	}
 				else if (index == 18)
 				{
-				    return site.ToString();
+				    return site ?? "";
 			 	}
 				else if (index == 19)
 				{
@@ -255,67 +254,67 @@ namespace xCore
             	// only in case returns an empty string.
             	if (index == "idCentro")
 				{
-				    return idCentro.ToString();
+				    return idCentro ?? "";
 			 	}
 				else if (index == "Descripcion")
 				{
-				    return Descripcion.ToString();
+				    return Descripcion ?? "";
 			 	}
 				else if (index == "Direccion1")
 				{
-				    return Direccion1.ToString();
+				    return Direccion1 ?? "";
 			 	}
 				else if (index == "Direccion2")
 				{
-				    return Direccion2.ToString();
+				    return Direccion2 ?? "";
 			 	}
 				else if (index == "IdPais")
 				{
-				    return IdPais.ToString();
+				    return IdPais ?? "";
 			 	}
 				else if (index == "Telefono")
 				{
-				    return Telefono.ToString();
+				    return Telefono ?? "";
 			 	}
 				else if (index == "PersonaContacto")
 				{
-				    return PersonaContacto.ToString();
+				    return PersonaContacto ?? "";
 			 	}
 				else if (index == "Celular")
 				{
-				    return Celular.ToString();
+				    return Celular ?? "";
 			 	}
 				else if (index == "CIF")
 				{
-				    return CIF.ToString();
+				    return CIF ?? "";
 			 	}
 				else if (index == "RazonSocial")
 				{
-				    return RazonSocial.ToString();
+				    return RazonSocial ?? "";
 			 	}
 				else if (index == "NombreComercial")
 				{
-				    return NombreComercial.ToString();
+				    return NombreComercial ?? "";
 			 	}
 				else if (index == "CodigoPostal")
 				{
-				    return CodigoPostal.ToString();
+				    return CodigoPostal ?? "";
 			 	}
 				else if (index == "Email")
 				{
-				    return Email.ToString();
+				    return Email ?? "";
 			 	}
 				else if (index == "TextoLateralFactura")
 				{
-				    return TextoLateralFactura.ToString();
+				    return TextoLateralFactura ?? "";
 			 	}
 				else if (index == "idUsuarioCreo")
 				{
-				    return idUsuarioCreo.ToString();
+				    return idUsuarioCreo ?? "";
 			 	}
 				else if (index == "idUsuarioModifico")
 				{
-				    return idUsuarioModifico.ToString();
+				    return idUsuarioModifico ?? "";
 			 	}
 				else if (index == "centroEmiteFactura")
 				{
@@ -323,11 +322,11 @@ namespace xCore
 			 	}
 				else if (index == "idMoneda")
 				{
-				    return idMoneda.ToString();
+				    return idMoneda ?? "";
 			 	}
 				else if (index == "site")
 				{
-				    return site.ToString();
+				    return site ?? "";
 			 	}
 				else if (index == "marcaBorrado")
 				{

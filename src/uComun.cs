@@ -230,7 +230,7 @@ namespace xCore
             float nPercent = 0;
 
             System.Drawing.Bitmap bmobife;
-            System.Drawing.Pen myPen = new System.Drawing.Pen(System.Drawing.Brushes.White, 1);
+            using System.Drawing.Pen myPen = new System.Drawing.Pen(System.Drawing.Brushes.White, 1);
 
             System.Drawing.Graphics grDestino;
             System.IO.MemoryStream ms = new MemoryStream();
@@ -256,10 +256,11 @@ namespace xCore
 
                 if (marcaAgua)
                 {
-                    System.Drawing.Brush br = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(54, 60, 74));
+                    using System.Drawing.Brush br = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(54, 60, 74));
                     // The watermark starts 10 px from the left and 30 px above the bottom edge, in
                     // Arial 15 here and Arial 20 in the fixed-size branch.
-                    grDestino.DrawString(textoMarcaAgua, new System.Drawing.Font("Arial", 15), br, 10, sizeY - 30);
+                    using System.Drawing.Font fuente = new System.Drawing.Font("Arial", 15);
+                    grDestino.DrawString(textoMarcaAgua, fuente, br, 10, sizeY - 30);
                 }
 
                 bmobife.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -280,13 +281,16 @@ namespace xCore
 
                 if (marcaAgua)
                 {
-                    System.Drawing.Brush br = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(54, 60, 74));
-                    grDestino.DrawString(textoMarcaAgua, new System.Drawing.Font("Arial", 20), br, 10, sizeY - 30);
+                    using System.Drawing.Brush br = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(54, 60, 74));
+                    using System.Drawing.Font fuente = new System.Drawing.Font("Arial", 20);
+                    grDestino.DrawString(textoMarcaAgua, fuente, br, 10, sizeY - 30);
                 }
 
                 bmobife.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
 
+            grDestino.Dispose();
+            bmobife.Dispose();
             // The returned image reads from ms, so ms must stay open for as long as the image is
             // in use.
             return System.Drawing.Image.FromStream(ms);

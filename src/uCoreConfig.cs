@@ -70,11 +70,11 @@ namespace xCore
                 if (File.Exists(FilePath_ + @"\" + Filename_ + ".xml"))
                 {
                     // Only one backup is kept: the previous .bak is deleted before the current
-                    // .xml takes its name.
+                    // .xml is copied to it.
                     if (File.Exists(FilePath_ + @"\" + Filename_ + ".bak")) File.Delete(FilePath_ + @"\" + Filename_ + ".bak");
-                    // If the save below fails after this move, no .xml is left and only the .bak
-                    // holds the last good settings.
-                    File.Move(FilePath_ + @"\" + Filename_ + ".xml", FilePath_ + @"\" + Filename_ + ".bak");
+                    // The .xml stays in place until the new one is written over it, so a step
+                    // below that fails leaves the last good settings in both files.
+                    File.Copy(FilePath_ + @"\" + Filename_ + ".xml", FilePath_ + @"\" + Filename_ + ".bak");
                 }
 
                 XmlDeclaration xmldecl;
@@ -100,8 +100,7 @@ namespace xCore
 
                 //settings
                 item = doc.CreateElement("Settings");
-                // SetAttribute rejects a null value, so any unset string here ends up in the catch
-                // and nothing is written.
+                // An unset string is written as an empty attribute.
                 item.SetAttribute("RutaSistema", ccf_.RutaSistema);
                 item.SetAttribute("Servidor", ccf_.Servidor);
                 item.SetAttribute("BaseDATOS", ccf_.BaseDATOS);
@@ -114,6 +113,11 @@ namespace xCore
                 // Convert.ToInt16, so the value must stay within short range.
                 item.SetAttribute("Mandt", ccf_.Mandt.ToString());
                 item.SetAttribute("ImpresoraPredeterminada", ccf_.ImpresoraPredeterminada);
+                item.SetAttribute("ImpresoraPDF", ccf_.ImpresoraPDF);
+                item.SetAttribute("ImpresoraTickets", ccf_.ImpresoraTickets);
+                item.SetAttribute("ImpresoraAlbaranes", ccf_.ImpresoraAlbaranes);
+                item.SetAttribute("IdIdioma1", ccf_.IdIdioma1);
+                item.SetAttribute("IdIdioma2", ccf_.IdIdioma2);
                 item.SetAttribute("Ruta_gsLite", ccf_.Ruta_gsLite);
                 item.SetAttribute("DirectorioCopiasSeguridad", ccf_.DirectorioCopiasSeguridad);
                 item.SetAttribute("ImageAdquireDeviceID", ccf_.ImageAdquireDeviceID.ToString());
@@ -161,12 +165,9 @@ namespace xCore
                 doc.Load(filename_);
                 XmlNodeList NodeList1 = doc.ChildNodes;
 
-                // Item(1) assumes the declaration is node 0 and the root is node 1, which is the
-                // layout SaveCoreConfig writes.
-                XmlNode Node2 = NodeList1.Item(1);
-                // Casting each child to XmlElement throws if the root holds a comment or text
-                // node; the outer catch turns that into a failed result.
-                foreach (XmlElement Item in Node2)
+                XmlNode Node2 = doc.DocumentElement;
+                // Only the element children are read; comments and text between them are skipped.
+                foreach (XmlElement Item in Node2.SelectNodes("*"))
                 {
                     if (Item.Name == "Version")
                     {
@@ -217,6 +218,21 @@ namespace xCore
                                     break;
                                 case "ImpresoraPredeterminada":
                                     ccf_.ImpresoraPredeterminada = Convert.ToString(attr.Value);
+                                    break;
+                                case "ImpresoraPDF":
+                                    ccf_.ImpresoraPDF = Convert.ToString(attr.Value);
+                                    break;
+                                case "ImpresoraTickets":
+                                    ccf_.ImpresoraTickets = Convert.ToString(attr.Value);
+                                    break;
+                                case "ImpresoraAlbaranes":
+                                    ccf_.ImpresoraAlbaranes = Convert.ToString(attr.Value);
+                                    break;
+                                case "IdIdioma1":
+                                    ccf_.IdIdioma1 = Convert.ToString(attr.Value);
+                                    break;
+                                case "IdIdioma2":
+                                    ccf_.IdIdioma2 = Convert.ToString(attr.Value);
                                     break;
                                 case "DirectorioCopiasSeguridad":
                                     ccf_.DirectorioCopiasSeguridad = Convert.ToString(attr.Value);
@@ -274,10 +290,6 @@ namespace xCore
         private short _mandt;
         private string _RutaSistema;
         private string _impresoraPredeterminada;
-        /// <summary>
-        /// ImpresoraPDF, ImpresoraTickets and ImpresoraAlbaranes have no attributes written in
-        /// SaveCoreConfig, so they do not survive a save and load.
-        /// </summary>
         private string _impresoraPDF;
         private string _impresoraTickets;
         private string _impresoraAlbaranes;

@@ -62,9 +62,9 @@ namespace xCore
         public static uRetorno InicializarUCore(uDatosConexion datosconexion, string RutaSistema)
         {
 
-            datosconexion = new uDatosConexion(coreConfig);
+            if (datosconexion == null) datosconexion = new uDatosConexion(coreConfig);
 
-            uRetorno rt = tareasInicio(datosconexion, coreConfig.RutaSistema);
+            uRetorno rt = tareasInicio(datosconexion, RutaSistema);
 
             if (rt.Correcto)
                 rt = InicializarConexiones(datosconexion);
@@ -97,19 +97,27 @@ namespace xCore
         /// Consulta el SQL server para determinar el seoarador decimaly el cultureInfo correspondiente
         /// </summary>
         private static void determinarSeparadorDecimal() {
-            System.Data.SqlClient.SqlConnection sqlConn = new System.Data.SqlClient.SqlConnection(uConexion.cadena_conexion);
+            using System.Data.SqlClient.SqlConnection sqlConn = new System.Data.SqlClient.SqlConnection(uConexion.cadena_conexion);
             
             string queryString = "select Convert(decimal(10,2),'1,2')";
 
 
             sqlConn.Open();
             System.Data.SqlClient.SqlCommand sqlComm = new System.Data.SqlClient.SqlCommand(queryString, sqlConn);
-            SqlDataReader rdSql = sqlComm.ExecuteReader();
-            if (rdSql.HasRows)
+            try
             {
-                separadorDecimalBDD = ",";
+                SqlDataReader rdSql = sqlComm.ExecuteReader();
+                if (rdSql.HasRows)
+                {
+                    separadorDecimalBDD = ",";
+                }
+                else {
+                    separadorDecimalBDD = ".";
+                }
             }
-            else {
+            catch (SqlException)
+            {
+                // el servidor no convierte '1,2': su separador es el punto
                 separadorDecimalBDD = ".";
             }
             sqlConn.Close();
@@ -166,9 +174,9 @@ namespace xCore
                     if (rt.Correcto)
                     {
                         XmlNodeList configs = xdoc.ChildNodes;
-                        XmlNode config = configs.Item(1);
+                        XmlNode config = xdoc.DocumentElement;
 
-                        foreach (XmlElement elemento in config)
+                        foreach (XmlElement elemento in config.SelectNodes("*"))
                         {
                             switch (elemento.Name)
                             {
@@ -193,7 +201,8 @@ namespace xCore
                 }
                 else
                 {
-                    rt.Correcto = true;
+                    // cancelado: las tareas quedan para el siguiente arranque
+                    return rt;
                 }
 
                 if (rt.Correcto)

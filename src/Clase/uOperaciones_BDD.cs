@@ -284,8 +284,9 @@ namespace xCore.Clase
       using (System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(uConexion.cadena_conexion))
       {
         sqlConnection.Open();
-        string cmdText = "SELECT spid, uid=rtrim(loginame), Program_name=rtrim(Program_name),  dbname=db_name(dbid), status=rtrim(status) FROM master.dbo.sysprocesses  Where db_name(dbid)='Store_Control' and Program_name='.Net SqlClient Data Provider'";
+        string cmdText = "SELECT spid, uid=rtrim(loginame), Program_name=rtrim(Program_name),  dbname=db_name(dbid), status=rtrim(status) FROM master.dbo.sysprocesses  Where db_name(dbid)=@BDD and Program_name='.Net SqlClient Data Provider'";
         System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
+        sqlCommand.Parameters.AddWithValue("@BDD", BDD);
         System.Data.SqlClient.SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
         while (sqlDataReader.Read())
         {

@@ -56,11 +56,9 @@ namespace xCore.ucFuncionales
         try
         {
           cfg.Load(text);
-          // Takes the second top-level node as root, assuming an XML declaration comes first.
-          // Without one this is null and the load falls into the catch.
-          XmlNode xmlNode = cfg.ChildNodes.Item(1);
-          // The cast to XmlElement makes a comment or text node here throw, ending the load.
-          foreach (XmlElement xmlElement in xmlNode)
+          XmlNode xmlNode = cfg.DocumentElement;
+          // Only the element children are read; comments and text between them are skipped.
+          foreach (XmlElement xmlElement in xmlNode.SelectNodes("*"))
           {
             switch (xmlElement.Name)
             {
@@ -82,12 +80,12 @@ namespace xCore.ucFuncionales
                 // A new dictionary per translations element, so only the last element's phrases
                 // survive.
                 diccionario = new uDiccionario(idIdioma_);
-                foreach (XmlElement xmlElement2 in xmlElement)
+                foreach (XmlElement xmlElement2 in xmlElement.SelectNodes("*"))
                 {
                   if (xmlElement2.Name == "frase")
                   {
-                    // Missing attributes yield empty strings. Duplicate idFrase values are kept
-                    // here but make Traducir throw.
+                    // Missing attributes yield empty strings. Of duplicate idFrase values,
+                    // Traducir gives the first.
                     diccionario.Frases.Add(new uFrase(xmlElement2.GetAttribute("idFrase"), xmlElement2.GetAttribute("value")));
                     continue;
                   }
@@ -131,11 +129,11 @@ namespace xCore.ucFuncionales
         bool flag2 = uSistema.diccionarios.Count((uDiccionario x) => x.IdIdioma == idIdioma_) > 0;
         if (flag2)
         {
-          // Single throws if two dictionaries share a language id or a phrase id repeats.
-          bool flag3 = uSistema.diccionarios.Single((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Count((uFrase x) => x.IdFrase == idFrase_) > 0;
+          // When a language is loaded twice or a phrase id repeats, the first one is used.
+          bool flag3 = uSistema.diccionarios.First((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Count((uFrase x) => x.IdFrase == idFrase_) > 0;
           if (flag3)
           {
-            text = uSistema.diccionarios.Single((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Single((uFrase x) => x.IdFrase == idFrase_).Value;
+            text = uSistema.diccionarios.First((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.First((uFrase x) => x.IdFrase == idFrase_).Value;
           }
         }
       }

@@ -156,6 +156,10 @@ namespace xCore.Tests
                     Assert.Contains("no reconocido: 'CopiarTodo'", rt.Mensaje);
                 }
                 Assert.True(File.Exists(c["TareasINICIO.xml"]));
+                // Cancelled, the planned tasks wait for the next start.
+                using (new Dialogos(DialogResult.Cancel))
+                    Assert.True(uSistema.tareasInicio(null, c.Ruta).Correcto);
+                Assert.True(File.Exists(c["TareasINICIO.xml"]));
                 Ejecutar("miniERP", "DROP TABLE CopiaJ3");
             }
         }

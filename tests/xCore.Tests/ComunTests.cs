@@ -84,6 +84,7 @@ namespace xCore.Tests
             Assert.Equal("Central", centro["Descripcion"]);
             Assert.Equal("B123", centro["CIF"]);
             Assert.Equal("", centro["cif"]);
+            Assert.Equal("", new uCentro("002")["Descripcion"]);
         }
     }
 }

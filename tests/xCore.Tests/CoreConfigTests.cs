@@ -13,7 +13,8 @@ namespace xCore.Tests
             {
                 RutaSistema = rutaSistema, Servidor = "127.0.0.1,1433", BaseDATOS = "miniERP", BaseDATOS_Integracion = "integra",
                 Login = "sa", Pass = "secreto", Mandt = 7, ImpresoraPredeterminada = "PDF", Ruta_gsLite = "/opt/gs",
-                DirectorioCopiasSeguridad = "/var/copias", ImageAdquireDeviceID = 2
+                DirectorioCopiasSeguridad = "/var/copias", ImageAdquireDeviceID = 2, ImpresoraPDF = "pdf2", ImpresoraTickets = "tk",
+                ImpresoraAlbaranes = "alb", IdIdioma1 = "ES", IdIdioma2 = "EN"
             };
         }
 
@@ -32,9 +33,11 @@ namespace xCore.Tests
                 uCoreConfig leido = null;
                 rt = cfg.LoadCoreConfig(c["coreConfig.xml"], ref leido);
                 Assert.True(rt.Correcto, rt.Mensaje);
-                Assert.Equal(new object[] { c.Ruta, "127.0.0.1,1433", "miniERP", "integra", "otro", "secreto", (short)7, "PDF", "/opt/gs", "/var/copias", 2 },
+                Assert.Equal(new object[] { c.Ruta, "127.0.0.1,1433", "miniERP", "integra", "otro", "secreto", (short)7, "PDF", "/opt/gs", "/var/copias", 2,
+                        "pdf2", "tk", "alb", "ES", "EN" },
                     new object[] { leido.RutaSistema, leido.Servidor, leido.BaseDATOS, leido.BaseDATOS_Integracion, leido.Login, leido.Pass, leido.Mandt,
-                        leido.ImpresoraPredeterminada, leido.Ruta_gsLite, leido.DirectorioCopiasSeguridad, leido.ImageAdquireDeviceID });
+                        leido.ImpresoraPredeterminada, leido.Ruta_gsLite, leido.DirectorioCopiasSeguridad, leido.ImageAdquireDeviceID,
+                        leido.ImpresoraPDF, leido.ImpresoraTickets, leido.ImpresoraAlbaranes, leido.IdIdioma1, leido.IdIdioma2 });
             }
         }
 

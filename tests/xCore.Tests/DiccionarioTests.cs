@@ -18,7 +18,7 @@ namespace xCore.Tests
             using (Carpeta c = new Carpeta())
             {
                 uSistema.diccionarios.RemoveAll(d => d.IdIdioma == "T1");
-                Escribir(c, "T1", "<Version Core_Version=\"1\" /><translations><frase idFrase=\"Pagado\" value=\"Paid\" /></translations>");
+                Escribir(c, "T1", "<Version Core_Version=\"1\" /><translations><frase idFrase=\"Pagado\" value=\"Paid\" /><frase idFrase=\"Pagado\" value=\"Settled\" /></translations>");
                 uRetorno rt = uSistema.cargarDiccionario("T1");
                 Assert.True(rt.Correcto, rt.Mensaje);
                 Assert.Single(uSistema.diccionarios.Where(d => d.IdIdioma == "T1"));

@@ -37,6 +37,10 @@ namespace xCore.Tests
                 Assert.Equal(sql.Cadena("miniERP"), uConexion.cadena_conexion);
                 Assert.Equal(".", uSistema.separadorDecimalBDD);
                 Assert.InRange(uSistema.FechaActual(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+                // The caller's own connection data wins over coreConfig.
+                Assert.True(uSistema.InicializarUCore(new uDatosConexion(sql.Servidor, "master", "sa", "sa"), c.Ruta).Correcto);
+                Assert.Equal(sql.Cadena("master"), uConexion.cadena_conexion);
+                uConexion.cadena_conexion = sql.Cadena("miniERP");
             }
         }
 
