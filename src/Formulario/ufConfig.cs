@@ -155,7 +155,7 @@ namespace xCore.Formulario
                                         MessageBox.Show("Error" + ret2.Mensaje, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 }
                                 else
-                                    MessageBox.Show("Error" + ret.Mensaje, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                    MessageBox.Show("Valores Guardados correctamente");
 
                                 
                             }
@@ -208,7 +208,7 @@ namespace xCore.Formulario
         private void btn_BrowseRutaPrincipalGenerar_Click(object sender, EventArgs e)
         {
 
-            SaveFileDialog sf = new SaveFileDialog();
+            using SaveFileDialog sf = new SaveFileDialog();
 
             sf.FileName = txt_RutaPrincipalGenerar.Text;
             sf.Filter = "bak files (*.bak)|*.bak|All files (*.*)|*.*";
@@ -229,7 +229,7 @@ namespace xCore.Formulario
         private void btn_BrowseRutaPrincipalRestaurar_Click(object sender, EventArgs e)
         {
 
-            OpenFileDialog of = new OpenFileDialog();
+            using OpenFileDialog of = new OpenFileDialog();
             // The dialog opens in the configured backup directory. That property is hidden from
             // the grid in the constructor, so users cannot edit it there.
             of.InitialDirectory = uSistema.coreConfig.DirectorioCopiasSeguridad;

@@ -108,9 +108,9 @@ namespace xCore.Formulario
             VIDEOWIDTH = webCamWidth_;
             VIDEOHEIGHT = webCamHeight_;
             lapiz = new Pen(Brushes.Red, 1);
-            // Red crop marker for a 640x480 frame, one pixel larger than the 360x480 area cut by
-            // convertFotoCarnet (x 140..499), so the line falls just outside the crop.
-            rectangleFoto = new Rectangle(139, -1, 361, 481);
+            // Red crop marker one pixel larger than the 3:4 area cut by convertFotoCarnet (for
+            // 640x480, x 140..499), so the line falls just outside the crop.
+            rectangleFoto = new Rectangle((VIDEOWIDTH - VIDEOHEIGHT * 3 / 4) / 2 - 1, -1, VIDEOHEIGHT * 3 / 4 + 1, VIDEOHEIGHT + 1);
             this.devIDNum = devIDNum_;
         }
         //********************************************
@@ -138,8 +138,8 @@ namespace xCore.Formulario
         #region event_Form
         private void ufWebCamCapture_Load(object sender, EventArgs e)
         {
-            // asigna el titulo del formulario
-            this.Text = "Adquirir Imagen";
+            // asigna el titulo del formulario, si el llamador no ha dado uno
+            if (string.IsNullOrEmpty(paramForm.descripcion)) this.Text = "Adquirir Imagen";
 
             myEncoderParameters = null;
             // Returns null if no JPEG encoder is installed.
@@ -230,16 +230,17 @@ namespace xCore.Formulario
         private void btn_TomarFoto_Click(object sender, EventArgs e)
         {
             // recorta la imagen capturada y la guarda dentro de la lista de imagenes
+            if (picBox_Imagen.Image == null) return;   // aun no ha llegado ninguna imagen
             string key_ = System.DateTime.Now.ToString();
             // Crops the preview frame, which already has the red rectangle drawn on it; the line
             // lies outside the 360x480 area that is cut out.
             Image imagenGrande = convertFotoCarnet(picBox_Imagen.Image);
             // The key is the current time to the second, so two shots in the same second share a
-            // key and IndexOfKey finds the first.
+            // key; the view takes the image by its index, the last one added.
             imaList_Imagenes.Images.Add(key_, imagenGrande);
             // crea una nueva vista
             ListViewItem item_ = new ListViewItem(key_, key_);
-            item_.ImageIndex = imaList_Imagenes.Images.IndexOfKey(key_);
+            item_.ImageIndex = imaList_Imagenes.Images.Count - 1;
             listView_VistasImagenes.Items.Add(item_);
             // añade la imagen a la lista
             listaImagenes.Add(imagenGrande);
@@ -249,10 +250,10 @@ namespace xCore.Formulario
         {
             // convierte a imagen de carné (360x480)
             MemoryStream stream_ = new MemoryStream();
-            // Source area inside a 640x480 frame: x 140 to 499, full height, a 3:4 portrait area
-            // that keeps pixels 1:1 in the 360x480 output.
-            Rectangle destRegion_ = new Rectangle(140, 0, 360, 480);
-            Bitmap image_ = new Bitmap(destRegion_.Width, destRegion_.Height);
+            // Source area: the centred 3:4 portrait area of the full height, kept 1:1 in the output;
+            // in a 640x480 frame x 140 to 499, giving 360x480.
+            Rectangle destRegion_ = new Rectangle((VIDEOWIDTH - VIDEOHEIGHT * 3 / 4) / 2, 0, VIDEOHEIGHT * 3 / 4, VIDEOHEIGHT);
+            using Bitmap image_ = new Bitmap(destRegion_.Width, destRegion_.Height);
             using (Graphics graphics_ = Graphics.FromImage(image_))
             {
                 graphics_.DrawImage(imagen, new Rectangle(0, 0, image_.Width, image_.Height),
@@ -287,6 +288,7 @@ namespace xCore.Formulario
                 // captura la imagen, la procesa dejándola en la lista, y continua el proceso
                 
                 btn_TomarFoto.PerformClick();
+                if (listaImagenes.Count == 0) return;   // sin imagen de la camara no hay foto
                 // PerformClick runs TomarFoto at once, so the new shot is the last item and
                 // Items.Count - 1 picks it.
                 stopCamRefresh = true;
@@ -339,8 +341,10 @@ namespace xCore.Formulario
 
                     ms.Position = 10;
 
-                    // Set from this worker thread, not through Invoke.
-                    picBox_Imagen.Image = makePictureBox(newBitmap, lapiz, this.rectangleFoto);
+                    // The preview belongs to the UI thread: it is set there through Invoke, and the
+                    // frame it replaces is released.
+                    Image imagen_ = makePictureBox(newBitmap, lapiz, this.rectangleFoto);
+                    this.Invoke(new MethodInvoker(() => { Image vieja_ = picBox_Imagen.Image; picBox_Imagen.Image = imagen_; vieja_?.Dispose(); }));
 
                     cam.Pause();
                     // descansa para dejar disparar otros subprocesos
@@ -349,6 +353,7 @@ namespace xCore.Formulario
                 catch (Exception ex)
                 {
                     if (Debugger.IsAttached) Console.WriteLine(string.Format("{0}: Failed on startup {1}", DateTime.Now.ToString(), ex));
+                    Thread.Sleep(66);
                 }
                 finally
                 {
@@ -378,8 +383,8 @@ namespace xCore.Formulario
               
         private Image makePictureBox(Image imagen, Pen lapiz_, Rectangle rect_)
         {
-            Bitmap bm = new Bitmap(imagen.Width, imagen.Height);
-            Graphics graphics_ = System.Drawing.Graphics.FromImage(bm);
+            using Bitmap bm = new Bitmap(VIDEOWIDTH, VIDEOHEIGHT);
+            using Graphics graphics_ = System.Drawing.Graphics.FromImage(bm);
             MemoryStream stream_ = new MemoryStream();
             // Draws at VIDEOWIDTH x VIDEOHEIGHT whatever the frame size, so a camera that returns
             // another size is scaled into it.

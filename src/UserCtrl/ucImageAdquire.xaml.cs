@@ -119,7 +119,7 @@ namespace xCore.UserCtrl
 
         private void prueba()
         {
-            fotografia.fotografiaSource = new BitmapImage(new Uri(@"C:\close.jpg"));
+            if (File.Exists(@"C:\close.jpg")) fotografia.fotografiaSource = new BitmapImage(new Uri(@"C:\close.jpg"));
 
          }
 
@@ -167,12 +167,12 @@ namespace xCore.UserCtrl
         private System.Drawing.Image makePictureBox(System.Drawing.Image imagen, System.Drawing.Pen lapiz_, Rectangle rect_)
         {
 
-            Bitmap bm = new Bitmap(imagen.Width, imagen.Height);
+            using Bitmap bm = new Bitmap(imagen.Width, imagen.Height);
 
 
            
 
-            Graphics g = Graphics.FromImage(bm);
+            using Graphics g = Graphics.FromImage(bm);
 
             MemoryStream ms = new MemoryStream();
 
@@ -181,6 +181,7 @@ namespace xCore.UserCtrl
             g.DrawRectangle(lapiz_, rect_);
 
             bm.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+            ms.Position = 0;
 
             return System.Drawing.Image.FromStream(ms);
         }

@@ -704,10 +704,11 @@ namespace xCore.ucFuncionales
                     if (conBordes)	p.Graphics.DrawLine(pen , punto_.X + marginX + anchoReal.Width , punto_.Y , punto_.X + marginX + anchoReal.Width , punto_ .Y + tam_ .Height);
                     
                     anchoCadTipo = anchoReal.Width + marginX;
+                    anchoReal = p.Graphics.MeasureString(cadena_, new Font(fuenteTitle_.Name, fuenteTitle_.Size, FontStyle.Regular));
+                    anchoReal.Width += marginX + 2;
                                         
-                    // Trimming only runs when permitirRecorteCadena_ is true. It measures with a
-                    // regular-style copy of the title font, not with fuenteTexto_. The loop starts
-                    // from the title's measured width, not from the value's width.
+                    // Trimming only runs when permitirRecorteCadena_ is true. It measures the value
+                    // with a regular-style copy of the title font, not with fuenteTexto_.
                     while (anchoReal.Width  > tam_.Width - anchoCadTipo && cadena_.Length > 0  &&  permitirRecorteCadena_)
                     {
                         cadena_ = cadena_.Substring(0, cadena_.Length - 1);       //Eliminamos el ultimo caracter

@@ -70,6 +70,19 @@ namespace xCore.Tests
             impresion.generate_textoLateral(ref pagina, new Font("Arial", 8), new PointF(5, 0), "Texto lateral");
             Assert.True(pagina.Graphics.Transform.IsIdentity);
             Assert.Equal("Paid", impresion.Traducir("Pagado", "P1"));
+
+            // A long value in a horizontal cell is cut to the cell's 150 pixels.
+            Bitmap celda = new Bitmap(400, 30);
+            using (Graphics g = Graphics.FromImage(celda))
+            {
+                g.Clear(Color.White);
+                PrintPageEventArgs pc = new PrintPageEventArgs(g, new Rectangle(0, 0, 400, 30), new Rectangle(0, 0, 400, 30), new PageSettings());
+                Font f = new Font("Arial", 10);
+                impresion.makeCuadroMultiLanguageHorizontal("Pagado", "P1", null, new string('W', 40), new SizeF(150, 30), new PointF(0, 0), ref pc, f, f, f, 0,
+                    StringAlignment.Near, StringAlignment.Near, 2, 2, false, "", true);
+            }
+            Assert.Contains(Enumerable.Range(0, 30).Select(y => celda.GetPixel(100, y)), x => x.GetBrightness() < 0.5f);
+            Assert.All(from x in Enumerable.Range(160, 240) from y in Enumerable.Range(0, 30) select celda.GetPixel(x, y), x => Assert.True(x.GetBrightness() > 0.9f));
             Assert.Equal("Cant Translate: Sello -> P1", impresion.Traducir("Sello", "P1"));
         }
 

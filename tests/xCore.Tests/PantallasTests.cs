@@ -75,6 +75,14 @@ namespace xCore.Tests
                 Dialogos.Pulsar(sinModulo, "btn_Cancelar");
                 Assert.Equal(2, retornos.Count);
                 Assert.False(File.Exists(c["coreConfig.bak"]));
+
+                sinModulo = new ufConfig(new uParametroForm(0, "Config", false, true, retornos.Add), cfg);
+                sinModulo.Show();
+                using (Dialogos d = new Dialogos(DialogResult.OK))
+                {
+                    Dialogos.Pulsar(sinModulo, "btn_Guardar");
+                    Assert.Equal(new[] { "Valores Guardados correctamente" }, d.Textos);
+                }
             }
         }
 
@@ -122,6 +130,20 @@ namespace xCore.Tests
         }
 
         [Fact]
+        public void AShotAtAnotherSizeIsCroppedToItsPortrait()
+        {
+            List<uParametroForm> retornos = new List<uParametroForm>();
+            ufWebCamCapture camara = new ufWebCamCapture(new uParametroForm(0, "Foto", false, true, retornos.Add), 320, 240, 0);
+            camara.Show();
+            Assert.True(Esperar(() => Control<PictureBox>(camara, "picBox_Imagen").Image != null));
+            Dialogos.Pulsar(camara, "btn_Seleccionar");
+            Assert.True(Esperar(() => camara.IsDisposed));
+            Image foto = Assert.IsAssignableFrom<Image>(retornos.First().Objeto);
+            Assert.Equal(new Size(180, 240), foto.Size);
+            Assert.NotEqual(Color.FromArgb(0, 0, 0).ToArgb(), ((Bitmap)foto).GetPixel(175, 120).ToArgb());
+        }
+
+        [Fact]
         public void APictureChosenFromAFileReachesTheCaller()
         {
             using (Carpeta c = new Carpeta())
@@ -145,6 +167,9 @@ namespace xCore.Tests
             {
                 ufWebCamCapture f = new ufWebCamCapture(new uParametroForm(0, "Foto"), 640, 480, 1);
                 f.Show();
+                // With no frame there is no photo to take.
+                Control<Button>(f, "btn_TomarFoto").PerformClick();
+                Assert.Empty(Control<ListView>(f, "listView_VistasImagenes").Items);
                 Assert.True(Esperar(() => f.IsDisposed));
                 Assert.Equal(new[] { "No hay ninguna camara instalada" }, d.Textos);
             }
