@@ -85,7 +85,7 @@ namespace xCore.Manage
 
             Microsoft.Win32.RegistryKey rk = clave.Key;
             // OpenSubKey opens read-only and returns null when the path does not exist.
-            Microsoft.Win32.RegistryKey sk1 = rk.OpenSubKey(clave.Ruta);
+            using Microsoft.Win32.RegistryKey sk1 = rk.OpenSubKey(clave.Ruta);
             if (sk1 == null)
             {
                 return null;
@@ -115,7 +115,7 @@ namespace xCore.Manage
                 Microsoft.Win32.RegistryKey rk = clave.Key;
                 // CreateSubKey opens the path for writing and creates any missing levels, so
                 // writing never needs the path beforehand.
-                Microsoft.Win32.RegistryKey sk1 = rk.CreateSubKey(clave.Ruta);
+                using Microsoft.Win32.RegistryKey sk1 = rk.CreateSubKey(clave.Ruta);
                 // clave.Tipo must suit clave.Valor, e.g. DWord needs an integer; a mismatch throws
                 // and comes back as the error text.
                 sk1.SetValue(clave.Clave, clave.Valor, clave.Tipo);
@@ -138,9 +138,8 @@ namespace xCore.Manage
             try
             {
                 Microsoft.Win32.RegistryKey rk = clave.Key;
-                // CreateSubKey creates the path when missing, so the "inexistente" branch does not
-                // run for a missing path.
-                Microsoft.Win32.RegistryKey sk1 = rk.CreateSubKey(clave.Ruta);
+                // Opened for writing; a missing path gives "inexistente" and is not created.
+                using Microsoft.Win32.RegistryKey sk1 = rk.OpenSubKey(clave.Ruta, true);
                 if (sk1 == null) return "inexistente";
                 // DeleteValue throws when the value does not exist, which lands in the catch.
                 sk1.DeleteValue(clave.Clave);
@@ -148,7 +147,7 @@ namespace xCore.Manage
             }
             catch (Exception e)
             {
-                return "error inexistente " + e.ToString().Substring(6, 1);
+                return "error inexistente " + e.Message;
             }
         }
 
@@ -164,7 +163,7 @@ namespace xCore.Manage
                 sk1 = rk.OpenSubKey(this.subKey);
                 // The subkey tree is deleted only after it opens; a missing subkey still returns
                 // true.
-                if (sk1 != null) rk.DeleteSubKeyTree(this.subKey);
+                if (sk1 != null) using (sk1) rk.DeleteSubKeyTree(this.subKey);
                 return true;
             }
             catch (Exception e)
@@ -188,7 +187,7 @@ namespace xCore.Manage
                 Microsoft.Win32.RegistryKey rk = clave.Key;
                 Microsoft.Win32.RegistryKey sk1;
                 sk1 = rk.OpenSubKey(clave.Ruta);
-                if (sk1 != null) return sk1.SubKeyCount;
+                if (sk1 != null) using (sk1) return sk1.SubKeyCount;
                 return 0;
             }
             catch (Exception e)
@@ -214,7 +213,7 @@ namespace xCore.Manage
                 Microsoft.Win32.RegistryKey rk = baseRegistryKey;
                 Microsoft.Win32.RegistryKey sk1;
                 sk1 = rk.OpenSubKey(this.subKey);
-                if (sk1 != null) return sk1.ValueCount;
+                if (sk1 != null) using (sk1) return sk1.ValueCount;
                 return 0;
             }
             catch (Exception e)
@@ -234,9 +233,9 @@ namespace xCore.Manage
             Microsoft.Win32.RegistryKey rk = clave.Key;
             Microsoft.Win32.RegistryKey sk1;
             sk1 = rk.OpenSubKey(clave.Ruta);
-            // Throws NullReferenceException when clave.Ruta does not exist, since OpenSubKey
-            // returned null.
-            return sk1.GetSubKeyNames();
+            // A path that does not exist has no subkeys.
+            if (sk1 == null) return new string[0];
+            using (sk1) return sk1.GetSubKeyNames();
 
         }
 

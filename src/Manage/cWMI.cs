@@ -27,9 +27,9 @@ namespace xCore.Manage
             foreach (ManagementObject moDisk in mosDisks.Get())
                 {
                 HardDrive Drive = new HardDrive();
-                // ToString throws if WMI returns null for Model or InterfaceType on a drive.
-                Drive.Model = moDisk["Model"].ToString();
-                Drive.Type = moDisk["InterfaceType"].ToString();
+                // A null Model or InterfaceType gives an empty string.
+                Drive.Model = Convert.ToString(moDisk["Model"]);
+                Drive.Type = Convert.ToString(moDisk["InterfaceType"]);
                 result.Add(Drive);
                 }
             return result;

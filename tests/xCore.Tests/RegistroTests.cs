@@ -30,6 +30,11 @@ namespace xCore.Tests
                 Assert.Equal("OK", reg.DeleteKey(ref clave));
                 Assert.Null(reg.Read(ref clave));
                 Assert.StartsWith("error inexistente", reg.DeleteKey(ref clave));
+                // A missing path is reported and not created.
+                Clave_reg otra = new Clave_reg { Key = Registry.CurrentUser, Ruta = raiz + @"\otra", Clave = "Servidor" };
+                Assert.Equal("inexistente", reg.DeleteKey(ref otra));
+                Assert.Empty(reg.devolver_lista_subclaves(ref otra));
+                Assert.Equal(new[] { "config" }, reg.devolver_lista_subclaves(ref padre));
 
                 reg.apuntar(ref padre);
                 Assert.True(reg.DeleteSubKeyTree());

@@ -21,6 +21,7 @@ namespace xCore.Tests
                 Assert.Equal("StoreControl", cXml.xmlNodeGetValue(ref doc, "Planificacion/RestoreBackup_SC", "bdd"));
                 Assert.Equal("/copias/sc.bak", cXml.xmlNodeGetValue(ref doc, "Planificacion/RestoreBackup_SC", "rutaFichero"));
                 Assert.Null(cXml.xmlNodeGetValue(ref doc, "Planificacion/Otro", "bdd"));
+                Assert.Null(cXml.xmlNodeGetValue(ref doc, "Planificacion/RestoreBackup_SC", "otro"));
 
                 XmlElement e = doc.CreateElement("RestoreBackup");
                 Assert.Same(e, cxml.generateXMLbackupPlan(ref e, "miniERP", "/b.bak", "Dev", "cnn"));
