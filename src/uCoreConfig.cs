@@ -163,7 +163,6 @@ namespace xCore
             {
 
                 doc.Load(filename_);
-                XmlNodeList NodeList1 = doc.ChildNodes;
 
                 XmlNode Node2 = doc.DocumentElement;
                 // Only the element children are read; comments and text between them are skipped.

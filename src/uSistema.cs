@@ -173,7 +173,6 @@ namespace xCore
                     ufconfig.Show();
                     if (rt.Correcto)
                     {
-                        XmlNodeList configs = xdoc.ChildNodes;
                         XmlNode config = xdoc.DocumentElement;
 
                         foreach (XmlElement elemento in config.SelectNodes("*"))
