@@ -46,34 +46,34 @@ namespace xCore.Tests
             {
                 uOperaciones_BDD op = new uOperaciones_BDD();
                 string s = sql.Servidor;
-                Assert.False(op.verificar_si_BDD_Existe_cnn("j12", s, "sa", "sa"));
-                Assert.True(op.crear_BDD_cnn("j12", s, "sa", "sa"));
-                Assert.True(op.verificar_si_BDD_Existe_cnn("J12", s, "sa", "sa"));
-                Ejecutar("j12", "CREATE TABLE T (id int); INSERT INTO T VALUES (1)");
+                Assert.False(op.verificar_si_BDD_Existe_cnn("prueba", s, "sa", "sa"));
+                Assert.True(op.crear_BDD_cnn("prueba", s, "sa", "sa"));
+                Assert.True(op.verificar_si_BDD_Existe_cnn("Prueba", s, "sa", "sa"));
+                Ejecutar("prueba", "CREATE TABLE T (id int); INSERT INTO T VALUES (1)");
 
-                Assert.True(op.command_backup_BDD_to_FILE_cnn("j12", c["j12.bak"], s, "sa", "sa"));
-                Ejecutar("j12", "INSERT INTO T VALUES (2)");
-                Assert.True(op.restaurar_BDD_de_Backup_cnn("j12", c["j12.bak"], s, "sa", "sa"));
-                Assert.Equal(1, Filas("j12", "T"));
+                Assert.True(op.command_backup_BDD_to_FILE_cnn("prueba", c["prueba.bak"], s, "sa", "sa"));
+                Ejecutar("prueba", "INSERT INTO T VALUES (2)");
+                Assert.True(op.restaurar_BDD_de_Backup_cnn("prueba", c["prueba.bak"], s, "sa", "sa"));
+                Assert.Equal(1, Filas("prueba", "T"));
 
                 string maestra = sql.Cadena("master");
-                Assert.True(op.backup_BDD_to_FILE("j12", c["smo.bak"], "dispJ12", maestra, true).Correcto);
-                Ejecutar("j12", "INSERT INTO T VALUES (3); INSERT INTO T VALUES (4)");
-                Assert.True(op.backup_BDD_to_FILE("j12", c["smo.bak"], "dispJ12", maestra, false).Correcto);
-                uRetorno rt = op.restore_File_Backup_to_BDD("j12", c["smo.bak"], "dispJ12", maestra, 1);
+                Assert.True(op.backup_BDD_to_FILE("prueba", c["smo.bak"], "dispPrueba", maestra, true).Correcto);
+                Ejecutar("prueba", "INSERT INTO T VALUES (3); INSERT INTO T VALUES (4)");
+                Assert.True(op.backup_BDD_to_FILE("prueba", c["smo.bak"], "dispPrueba", maestra, false).Correcto);
+                uRetorno rt = op.restore_File_Backup_to_BDD("prueba", c["smo.bak"], "dispPrueba", maestra, 1);
                 Assert.True(rt.Correcto, rt.Mensaje);
-                Assert.Equal(1, Filas("j12", "T"));
-                Assert.True(op.restore_File_Backup_to_BDD("j12", c["smo.bak"], "dispJ12", maestra, 2).Correcto);
-                Assert.Equal(3, Filas("j12", "T"));
+                Assert.Equal(1, Filas("prueba", "T"));
+                Assert.True(op.restore_File_Backup_to_BDD("prueba", c["smo.bak"], "dispPrueba", maestra, 2).Correcto);
+                Assert.Equal(3, Filas("prueba", "T"));
 
                 uConexion.cadena_conexion = maestra;
-                op.killSQLConections("j12", "sa");
-                Assert.True(op.detach_BDD_cnn("j12", s, "sa", "sa"));
-                Assert.False(op.verificar_si_BDD_Existe_cnn("j12", s, "sa", "sa"));
-                Assert.True(op.attach_BDD_cnn("j12", Path.Combine(sql.Datos, "j12.mdf")));
-                Assert.Equal(3, Filas("j12", "T"));
-                Assert.True(op.eliminar_BDD_cnn("j12", s, "sa", "sa"));
-                Assert.False(op.verificar_si_BDD_Existe_cnn("j12", s, "sa", "sa"));
+                op.killSQLConections("prueba", "sa");
+                Assert.True(op.detach_BDD_cnn("prueba", s, "sa", "sa"));
+                Assert.False(op.verificar_si_BDD_Existe_cnn("prueba", s, "sa", "sa"));
+                Assert.True(op.attach_BDD_cnn("prueba", Path.Combine(sql.Datos, "prueba.mdf")));
+                Assert.Equal(3, Filas("prueba", "T"));
+                Assert.True(op.eliminar_BDD_cnn("prueba", s, "sa", "sa"));
+                Assert.False(op.verificar_si_BDD_Existe_cnn("prueba", s, "sa", "sa"));
                 uConexion.cadena_conexion = sql.Cadena("miniERP");
             }
         }
@@ -112,7 +112,7 @@ namespace xCore.Tests
         {
             using (Carpeta c = new Carpeta())
             {
-                Ejecutar("miniERP", "CREATE TABLE CopiaJ3 (id int); INSERT INTO CopiaJ3 VALUES (1)");
+                Ejecutar("miniERP", "CREATE TABLE CopiaProgramada (id int); INSERT INTO CopiaProgramada VALUES (1)");
                 using (Dialogos d = new Dialogos(DialogResult.OK))
                 {
                     ufConfig f = new ufConfig(new uParametroForm(0, "Config"), uSistema.coreConfig);
@@ -123,7 +123,7 @@ namespace xCore.Tests
                     Assert.True(File.Exists(c["miniERP.bak"]));
                     Assert.True(f.IsDisposed);
                 }
-                Ejecutar("miniERP", "INSERT INTO CopiaJ3 VALUES (2)");
+                Ejecutar("miniERP", "INSERT INTO CopiaProgramada VALUES (2)");
 
                 using (Dialogos d = new Dialogos(DialogResult.Yes, DialogResult.Yes, DialogResult.OK))
                 {
@@ -146,7 +146,7 @@ namespace xCore.Tests
                     Assert.Equal("Restaurado Correctamente: miniERP", d.Textos.Last());
                 }
                 Assert.False(File.Exists(c["TareasINICIO.xml"]));
-                Assert.Equal(1, Filas("miniERP", "CopiaJ3"));
+                Assert.Equal(1, Filas("miniERP", "CopiaProgramada"));
 
                 File.WriteAllText(c["TareasINICIO.xml"], "<?xml version=\"1.0\" encoding=\"utf-8\"?><Planificacion><CopiarTodo /></Planificacion>");
                 using (new Dialogos(DialogResult.OK))
@@ -160,7 +160,7 @@ namespace xCore.Tests
                 using (new Dialogos(DialogResult.Cancel))
                     Assert.True(uSistema.tareasInicio(null, c.Ruta).Correcto);
                 Assert.True(File.Exists(c["TareasINICIO.xml"]));
-                Ejecutar("miniERP", "DROP TABLE CopiaJ3");
+                Ejecutar("miniERP", "DROP TABLE CopiaProgramada");
             }
         }
     }
