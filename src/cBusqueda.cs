@@ -187,7 +187,7 @@ namespace xCore
                 SqlCommand dbcmd = new SqlCommand(getQuery, dbcon);
                 dbcon.Open();
 
-                SqlDataReader reader = (SqlDataReader)dbcmd.ExecuteReader();
+                SqlDataReader reader = dbcmd.ExecuteReader();
 
 
                 while (reader.Read())

@@ -32,7 +32,7 @@ namespace xCore
         {
             // Win32_Printer returns one object per printer installed for the local machine and
             // user, including virtual ones.
-            string query = String.Format("SELECT * from Win32_Printer");
+            string query = "SELECT * from Win32_Printer";
             System.Management.ManagementObjectSearcher searcher =
                 new System.Management.ManagementObjectSearcher(query);
             System.Management.ManagementObjectCollection coll = searcher.Get();
@@ -196,16 +196,16 @@ namespace xCore
                             switch (attr.Name)
                             {
                                 case "Servidor":
-                                    ccf_.Servidor = Convert.ToString(attr.Value);
+                                    ccf_.Servidor = attr.Value;
                                     break;
                                 case "BaseDATOS":
-                                    ccf_.BaseDATOS = Convert.ToString(attr.Value);
+                                    ccf_.BaseDATOS = attr.Value;
                                     break;
                                 case "Login":
-                                    ccf_.Login = Convert.ToString(attr.Value);
+                                    ccf_.Login = attr.Value;
                                     break;
                                 case "Pass":
-                                    ccf_.Pass = Convert.ToString(attr.Value);
+                                    ccf_.Pass = attr.Value;
                                     break;
                                 case "Mandt":
                                     // A non-numeric or out-of-range Mandt throws, and any
@@ -213,34 +213,34 @@ namespace xCore
                                     ccf_.Mandt = Convert.ToInt16(attr.Value);
                                     break;
                                 case "RutaSistema":
-                                    ccf_.RutaSistema = Convert.ToString(attr.Value);
+                                    ccf_.RutaSistema = attr.Value;
                                     break;
                                 case "ImpresoraPredeterminada":
-                                    ccf_.ImpresoraPredeterminada = Convert.ToString(attr.Value);
+                                    ccf_.ImpresoraPredeterminada = attr.Value;
                                     break;
                                 case "ImpresoraPDF":
-                                    ccf_.ImpresoraPDF = Convert.ToString(attr.Value);
+                                    ccf_.ImpresoraPDF = attr.Value;
                                     break;
                                 case "ImpresoraTickets":
-                                    ccf_.ImpresoraTickets = Convert.ToString(attr.Value);
+                                    ccf_.ImpresoraTickets = attr.Value;
                                     break;
                                 case "ImpresoraAlbaranes":
-                                    ccf_.ImpresoraAlbaranes = Convert.ToString(attr.Value);
+                                    ccf_.ImpresoraAlbaranes = attr.Value;
                                     break;
                                 case "IdIdioma1":
-                                    ccf_.IdIdioma1 = Convert.ToString(attr.Value);
+                                    ccf_.IdIdioma1 = attr.Value;
                                     break;
                                 case "IdIdioma2":
-                                    ccf_.IdIdioma2 = Convert.ToString(attr.Value);
+                                    ccf_.IdIdioma2 = attr.Value;
                                     break;
                                 case "DirectorioCopiasSeguridad":
-                                    ccf_.DirectorioCopiasSeguridad = Convert.ToString(attr.Value);
+                                    ccf_.DirectorioCopiasSeguridad = attr.Value;
                                     break;
                                 case "BaseDATOS_Integracion":
-                                    ccf_.BaseDATOS_Integracion = Convert.ToString(attr.Value);
+                                    ccf_.BaseDATOS_Integracion = attr.Value;
                                     break;
                                 case "Ruta_gsLite":
-                                    ccf_.Ruta_gsLite = Convert.ToString(attr.Value);
+                                    ccf_.Ruta_gsLite = attr.Value;
                                     break;
                                 case "ImageAdquireDeviceID":
                                     ccf_.ImageAdquireDeviceID = Convert.ToInt32(attr.Value);

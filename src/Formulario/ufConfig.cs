@@ -390,10 +390,10 @@ namespace xCore.Formulario
 
             // Each of the four attributes must be present on the element. Indexing a missing
             // attribute returns null, and reading its Value then throws.
-            bdd = xmlElem.Attributes["bdd"].Value.ToString();
-            ruta = xmlElem.Attributes["rutaFichero"].Value.ToString();
-            device = xmlElem.Attributes["backupDeviceName"].Value.ToString();
-            cadenaCon = xmlElem.Attributes["cadenaConexion"].Value.ToString();
+            bdd = xmlElem.Attributes["bdd"].Value;
+            ruta = xmlElem.Attributes["rutaFichero"].Value;
+            device = xmlElem.Attributes["backupDeviceName"].Value;
+            cadenaCon = xmlElem.Attributes["cadenaConexion"].Value;
 
             //por mas estetica
             txt_RutaPrincipalGenerar.Text = ruta;

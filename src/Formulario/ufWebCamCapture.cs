@@ -51,8 +51,8 @@ namespace xCore.Formulario
         private Pen lapiz;
         private Rectangle rectangleFoto;
         // ratio de división de imagen para recorte
-        private const float ratioWidth = (float)4;
-        private const float ratioHeight = (float)3;
+        private const float ratioWidth = 4;
+        private const float ratioHeight = 3;
         // tamaño de thumbnails
         private const int THUMBSIZE = 30;
         // hilo del video

@@ -156,7 +156,7 @@ namespace xCore.Manage
             if (myNode != null)
             {
                 // confirmed that myNode is not null
-                return Convert.ToString(myNode.Attributes[atributo]?.Value);
+                return myNode.Attributes[atributo]?.Value;
             }
             return null;
         }// eof xmlNodeGetValue

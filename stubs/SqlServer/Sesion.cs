@@ -273,7 +273,7 @@ namespace SqlServerStandIn
                         case 0x6D: return n == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b);
                         case 0x6F:
                             if (n == 4) return new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(b)).AddMinutes(BitConverter.ToUInt16(b, 2));
-                            return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b)).AddTicks((long)BitConverter.ToUInt32(b, 4) * TimeSpan.TicksPerSecond / 300);
+                            return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b)).AddTicks(BitConverter.ToUInt32(b, 4) * TimeSpan.TicksPerSecond / 300);
                         case 0x6E:
                             long dinero = n == 4 ? BitConverter.ToInt32(b) : ((long)BitConverter.ToInt32(b) << 32) | BitConverter.ToUInt32(b, 4);
                             return dinero / 10000m;
