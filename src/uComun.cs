@@ -229,7 +229,7 @@ namespace xCore
         {
             float nPercent = 0;
 
-            System.Drawing.Bitmap bmobife;
+            System.Drawing.Bitmap bmDestino;
             using System.Drawing.Pen myPen = new System.Drawing.Pen(System.Drawing.Brushes.White, 1);
 
             System.Drawing.Graphics grDestino;
@@ -243,15 +243,15 @@ namespace xCore
                 // The cast truncates, so the result can be a pixel smaller than exact scaling.
                 sizeX = (int)(imagen_.Width * nPercent);
                 sizeY = (int)(imagen_.Height * nPercent);
-                bmobife = new System.Drawing.Bitmap(sizeX, sizeY);
+                bmDestino = new System.Drawing.Bitmap(sizeX, sizeY);
 
-                grDestino = System.Drawing.Graphics.FromImage(bmobife);
+                grDestino = System.Drawing.Graphics.FromImage(bmDestino);
 
                 grDestino.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                 grDestino.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 grDestino.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
-                grDestino.DrawImage(bmobife, 0, 0, bmobife.Width, bmobife.Height);
+                grDestino.DrawImage(bmDestino, 0, 0, bmDestino.Width, bmDestino.Height);
                 grDestino.DrawImage(imagen_, 0, 0, sizeX, sizeY);
 
                 if (marcaAgua)
@@ -263,20 +263,20 @@ namespace xCore
                     grDestino.DrawString(textoMarcaAgua, fuente, br, 10, sizeY - 30);
                 }
 
-                bmobife.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                bmDestino.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             else //Aqui entra cuando hace un Thum de la foto
             {
                 // Stretches to exactly sizeX by sizeY, so the aspect ratio is not kept.
-                bmobife = new System.Drawing.Bitmap(sizeX, sizeY);
+                bmDestino = new System.Drawing.Bitmap(sizeX, sizeY);
 
-                grDestino = System.Drawing.Graphics.FromImage(bmobife);
+                grDestino = System.Drawing.Graphics.FromImage(bmDestino);
 
                 grDestino.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                 grDestino.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 grDestino.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
-                grDestino.DrawImage(bmobife, 0, 0, bmobife.Width, bmobife.Height);
+                grDestino.DrawImage(bmDestino, 0, 0, bmDestino.Width, bmDestino.Height);
                 grDestino.DrawImage(imagen_, 0, 0, sizeX, sizeY);
 
                 if (marcaAgua)
@@ -286,11 +286,11 @@ namespace xCore
                     grDestino.DrawString(textoMarcaAgua, fuente, br, 10, sizeY - 30);
                 }
 
-                bmobife.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                bmDestino.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
 
             grDestino.Dispose();
-            bmobife.Dispose();
+            bmDestino.Dispose();
             // The returned image reads from ms, so ms must stay open for as long as the image is
             // in use.
             return System.Drawing.Image.FromStream(ms);

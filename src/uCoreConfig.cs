@@ -164,9 +164,9 @@ namespace xCore
 
                 doc.Load(filename_);
 
-                XmlNode Node2 = doc.DocumentElement;
+                XmlNode root = doc.DocumentElement;
                 // Only the element children are read; comments and text between them are skipped.
-                foreach (XmlElement Item in Node2.SelectNodes("*"))
+                foreach (XmlElement Item in root.SelectNodes("*"))
                 {
                     if (Item.Name == "Version")
                     {
@@ -456,19 +456,19 @@ namespace xCore
 
         public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            return new TypeConverter.StandardValuesCollection(groupHeaderList);
+            return new TypeConverter.StandardValuesCollection(printerList);
         }
 
         /// <summary>
         /// The list is static and shared by every property and instance that uses this converter.
         /// </summary>
-        static List<String> groupHeaderList = new List<String>();
+        static List<String> printerList = new List<String>();
 
         public static void SetList(List<String> newList)
         {
             // The caller's list is stored by reference, so later changes to it show up in the
             // drop-down.
-            groupHeaderList = newList;
+            printerList = newList;
         }
     }
     #endregion

@@ -36,7 +36,7 @@ namespace xCore.ucFuncionales
         private float _espacioAntesSubtotalSeccion;
         private float _espacioEntreSecciones;
         private List<uImpresionPagina> _paginas = new List<uImpresionPagina>();     //lista de paginas que tendra el informe
-        private int _elemDet;
+        private int _elemActiv;
         private int _elemTot;
         private bool _conLineas;
         private int _tamLetraTitulos;
@@ -71,7 +71,7 @@ namespace xCore.ucFuncionales
         public float espacioSuperiorDespuesTituloSeccion { get => _espacioSuperiorDespuesTituloSeccion; set => _espacioSuperiorDespuesTituloSeccion = value; }
         public float espacioAntesSubtotalSeccion { get => _espacioAntesSubtotalSeccion; set => _espacioAntesSubtotalSeccion = value; }
         public float EspacioEntreSecciones { get => _espacioEntreSecciones; set => _espacioEntreSecciones = value; }
-        public int elemActiv { get => _elemDet; set => _elemDet = value; }
+        public int elemActiv { get => _elemActiv; set => _elemActiv = value; }
         public int elemTot { get => _elemTot; set => _elemTot = value; }
         public bool conLineas { get => _conLineas; set => _conLineas = value; }
         public int tamLetraTitulos { get => _tamLetraTitulos; set => _tamLetraTitulos = value; }
@@ -99,7 +99,7 @@ namespace xCore.ucFuncionales
 
             _grosorLinea = 0.2F;
 
-            _elemDet = 0;
+            _elemActiv = 0;
             _offsetY = 0;
             _paginaNro = 0;
 
@@ -798,7 +798,7 @@ namespace xCore.ucFuncionales
 
 
         /// <summary>
-        /// Draws a grey band alїTamX wide and alturaFila high, with a rule on its top edge. The
+        /// Draws a grey band TamX wide and alturaFila high, with a rule on its top edge. The
         /// title starts 95 in from the left, and the amount is right-aligned 2 in from the right.
         /// </summary>
         public void generate_subtotalSECCION(ref PrintPageEventArgs p,  PointF posicion_, string title, decimal subtotal)
