@@ -20,16 +20,7 @@ namespace xCore.Clase
     public bool verificar_si_BDD_Existe_cnn(string bdd, string servidor, string login, string pass)
     {
       string cmdText = "SELECT Name FROM master.dbo.sysdatabases WHERE Name = @name";
-      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(string.Concat(new string[]
-      {
-        "Server=",
-        servidor,
-        "; database=master; integrated security=yes;User ID=",
-        login,
-        ";Password=",
-        pass,
-        ";"
-      }));
+      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection("Server=" + servidor + "; database=master; integrated security=yes;User ID=" + login + ";Password=" + pass + ";");
       System.Data.SqlClient.SqlCommand selectCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
       selectCommand.Parameters.AddWithValue("@name", bdd ?? string.Empty);
       try
@@ -61,22 +52,13 @@ namespace xCore.Clase
     /// </summary>
     public bool crear_BDD_cnn(string bdd, string servidor, string login, string pass)
     {
-      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(string.Concat(new string[]
-      {
-        "Server=",
-        servidor,
-        "; database=master; integrated security=yes;User ID=",
-        login,
-        ";Password=",
-        pass,
-        ";"
-      }));
+      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection("Server=" + servidor + "; database=master; integrated security=yes;User ID=" + login + ";Password=" + pass + ";");
       string cmdText = "CREATE DATABASE " + QuoteName(bdd);
-      System.Data.SqlClient.SqlCommand selectCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
+      System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
       try
       {
         sqlConnection.Open();
-        selectCommand.ExecuteNonQuery();
+        sqlCommand.ExecuteNonQuery();
         return true;
       }
       catch (Exception ex)
@@ -247,20 +229,18 @@ namespace xCore.Clase
         Microsoft.SqlServer.Management.Smo.Server server = new Microsoft.SqlServer.Management.Smo.Server(connection);
         if (server.BackupDevices[backupDeviceName] != null)
         {
-          Microsoft.SqlServer.Management.Smo.BackupDevice backupDevice = server.BackupDevices[backupDeviceName];
-          backupDevice.Drop();
+          server.BackupDevices[backupDeviceName].Drop();
         }
-        Microsoft.SqlServer.Management.Smo.BackupDevice backupDevice2 = new Microsoft.SqlServer.Management.Smo.BackupDevice();
-        backupDevice2.Parent = server;
-        backupDevice2.Name = backupDeviceName;
-        backupDevice2.BackupDeviceType = Microsoft.SqlServer.Management.Smo.BackupDeviceType.Disk;
-        backupDevice2.PhysicalLocation = rutaFichero;
-        backupDevice2.Create();
+        Microsoft.SqlServer.Management.Smo.BackupDevice backupDevice = new Microsoft.SqlServer.Management.Smo.BackupDevice();
+        backupDevice.Parent = server;
+        backupDevice.Name = backupDeviceName;
+        backupDevice.BackupDeviceType = Microsoft.SqlServer.Management.Smo.BackupDeviceType.Disk;
+        backupDevice.PhysicalLocation = rutaFichero;
+        backupDevice.Create();
         Microsoft.SqlServer.Management.Smo.Restore restore = new Microsoft.SqlServer.Management.Smo.Restore();
         restore.Devices.AddDevice(backupDeviceName, Microsoft.SqlServer.Management.Smo.DeviceType.LogicalDevice);
         restore.Database = bdd;
         restore.FileNumber = fileNumer;
-        string mediaName = restore.MediaName;
         // Overwrites an existing database named bdd.
         restore.ReplaceDatabase = true;
         restore.SqlRestore(server);
@@ -303,22 +283,13 @@ namespace xCore.Clase
     public bool detach_BDD_cnn(string bdd, string servidor, string login, string pass)
     {
       string cmdText = "exec sp_detach_db @dbname";
-      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(string.Concat(new string[]
-      {
-        "Server=",
-        servidor,
-        "; database=master; integrated security=yes;User ID=",
-        login,
-        ";Password=",
-        pass,
-        ";"
-      }));
-      System.Data.SqlClient.SqlCommand selectCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
-      selectCommand.Parameters.AddWithValue("@dbname", bdd ?? string.Empty);
+      System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection("Server=" + servidor + "; database=master; integrated security=yes;User ID=" + login + ";Password=" + pass + ";");
+      System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
+      sqlCommand.Parameters.AddWithValue("@dbname", bdd ?? string.Empty);
       try
       {
         sqlConnection.Open();
-        selectCommand.ExecuteNonQuery();
+        sqlCommand.ExecuteNonQuery();
         return true;
       }
       catch (Exception ex)
@@ -342,13 +313,13 @@ namespace xCore.Clase
     {
       string cmdText = "exec sp_attach_db @dbname, @filename1";
       System.Data.SqlClient.SqlConnection sqlConnection = new System.Data.SqlClient.SqlConnection(uConexion.cadena_conexion);
-      System.Data.SqlClient.SqlCommand selectCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
-      selectCommand.Parameters.AddWithValue("@dbname", bdd ?? string.Empty);
-      selectCommand.Parameters.AddWithValue("@filename1", fichero ?? string.Empty);
+      System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(cmdText, sqlConnection);
+      sqlCommand.Parameters.AddWithValue("@dbname", bdd ?? string.Empty);
+      sqlCommand.Parameters.AddWithValue("@filename1", fichero ?? string.Empty);
       try
       {
         sqlConnection.Open();
-        selectCommand.ExecuteNonQuery();
+        sqlCommand.ExecuteNonQuery();
         return true;
       }
       catch (Exception ex)

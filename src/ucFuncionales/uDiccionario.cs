@@ -46,8 +46,8 @@ namespace xCore.ucFuncionales
     {
       uRetornoCargado retorno = new uRetornoCargado(true);
       uDiccionario diccionario = null;
-      string text = uSistema.masterPath + "\\language" + idIdioma_ + ".xml";
-      if (File.Exists(text))
+      string fichero = uSistema.masterPath + "\\language" + idIdioma_ + ".xml";
+      if (File.Exists(fichero))
       {
         diccionario = new uDiccionario(idIdioma_);
         XmlDocument cfg = new XmlDocument();
@@ -55,7 +55,7 @@ namespace xCore.ucFuncionales
         cfg.XmlResolver = null;
         try
         {
-          cfg.Load(text);
+          cfg.Load(fichero);
           XmlNode xmlNode = cfg.DocumentElement;
           // Only the element children are read; comments and text between them are skipped.
           foreach (XmlElement xmlElement in xmlNode.SelectNodes("*"))
@@ -80,24 +80,24 @@ namespace xCore.ucFuncionales
                 // A new dictionary per translations element, so only the last element's phrases
                 // survive.
                 diccionario = new uDiccionario(idIdioma_);
-                foreach (XmlElement xmlElement2 in xmlElement.SelectNodes("*"))
+                foreach (XmlElement xmlFrase in xmlElement.SelectNodes("*"))
                 {
-                  if (xmlElement2.Name == "frase")
+                  if (xmlFrase.Name == "frase")
                   {
                     // Missing attributes yield empty strings. Of duplicate idFrase values,
                     // Traducir gives the first.
-                    diccionario.Frases.Add(new uFrase(xmlElement2.GetAttribute("idFrase"), xmlElement2.GetAttribute("value")));
+                    diccionario.Frases.Add(new uFrase(xmlFrase.GetAttribute("idFrase"), xmlFrase.GetAttribute("value")));
                     continue;
                   }
                   retorno.Correcto = false;
-                  retorno.Mensaje = retorno.Mensaje + "Loading config... Elemento Desconocido: " + xmlElement2.Name + " en item: " + ((xmlElement2.ParentNode != null) ? xmlElement2.ParentNode.Name : "Not identificado");
+                  retorno.Mensaje = retorno.Mensaje + "Loading config... Elemento Desconocido: " + xmlFrase.Name + " en item: " + ((xmlFrase.ParentNode != null) ? xmlFrase.ParentNode.Name : "Not identificado");
                 }
                 break;
               case "User_Params":
                 break;
               default:
                 retorno.Correcto = false;
-                retorno.Mensaje = retorno.Mensaje + "Error en fichero de Idioma: " + text + ", contiene un parametro no reconocido: '" + xmlElement.Name + "' que no parece válido";
+                retorno.Mensaje = retorno.Mensaje + "Error en fichero de Idioma: " + fichero + ", contiene un parametro no reconocido: '" + xmlElement.Name + "' que no parece válido";
                 break;
             }
           }
@@ -110,7 +110,7 @@ namespace xCore.ucFuncionales
       }
       else
       {
-        retorno.Mensaje = retorno.Mensaje + "Fichero de Diccionario: " + idIdioma_ + " -> " + text + " No encontrado";
+        retorno.Mensaje = retorno.Mensaje + "Fichero de Diccionario: " + idIdioma_ + " -> " + fichero + " No encontrado";
         retorno.Correcto = false;
       }
       retorno.Objeto = diccionario;
@@ -122,22 +122,19 @@ namespace xCore.ucFuncionales
     /// </summary>
     public static string Traducir(string idFrase_, string idIdioma_)
     {
-      string text = "Cant Translate: " + idFrase_ + " -> " + idIdioma_;
-      bool flag = uSistema.diccionarios != null;
-      if (flag)
+      string traduccion = "Cant Translate: " + idFrase_ + " -> " + idIdioma_;
+      if (uSistema.diccionarios != null)
       {
-        bool flag2 = uSistema.diccionarios.Count((uDiccionario x) => x.IdIdioma == idIdioma_) > 0;
-        if (flag2)
+        if (uSistema.diccionarios.Count((uDiccionario x) => x.IdIdioma == idIdioma_) > 0)
         {
           // When a language is loaded twice or a phrase id repeats, the first one is used.
-          bool flag3 = uSistema.diccionarios.First((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Count((uFrase x) => x.IdFrase == idFrase_) > 0;
-          if (flag3)
+          if (uSistema.diccionarios.First((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.Count((uFrase x) => x.IdFrase == idFrase_) > 0)
           {
-            text = uSistema.diccionarios.First((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.First((uFrase x) => x.IdFrase == idFrase_).Value;
+            traduccion = uSistema.diccionarios.First((uDiccionario x) => x.IdIdioma == idIdioma_).Frases.First((uFrase x) => x.IdFrase == idFrase_).Value;
           }
         }
       }
-      return text;
+      return traduccion;
     }
     private string _idIdioma;
     private List<uFrase> _frases;

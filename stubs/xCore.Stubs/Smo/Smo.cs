@@ -185,7 +185,6 @@ namespace Microsoft.SqlServer.Management.Smo
         public BackupDeviceList Devices { get; private set; }
         public string Database { get; set; }
         public int FileNumber { get; set; }
-        public string MediaName { get; set; }
         public bool ReplaceDatabase { get; set; }
 
         /// <summary>Restores set FileNumber of the devices into Database.</summary>
