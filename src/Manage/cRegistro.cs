@@ -16,7 +16,7 @@ namespace xCore.Manage
         /// <summary>
         /// Actualizar una clave
         /// </summary>
-        /// <param xname=""></param>
+        /// <param name=""></param>
         public string actualizar(ref Clave_reg clave)
         {
             // Read returning null covers both a missing subkey and a missing value, so both are
@@ -66,7 +66,7 @@ namespace xCore.Manage
         /// <summary>
         /// apunta a la base en la clave de arranque
         /// </summary>
-        /// <param xname="clave"></param>
+        /// <param name="clave"></param>
         public void apuntar(ref Clave_reg clave)
         {
 
@@ -78,7 +78,7 @@ namespace xCore.Manage
         /// <summary>
         /// lee la clave del registro asociada a clave_reg
         /// </summary>
-        /// <param xname="clave"></param>
+        /// <param name="clave"></param>
         /// <returns></returns>
         public object Read(ref Clave_reg clave)
         {
@@ -106,7 +106,7 @@ namespace xCore.Manage
         /// <summary>
         /// escribe la clave en el registro
         /// </summary>
-        /// <param xname="clave"></param>
+        /// <param name="clave"></param>
         /// <returns></returns>
         public object Write(ref Clave_reg clave)
         {
@@ -132,7 +132,7 @@ namespace xCore.Manage
         /// <summary>
         ///  deletes the specified key
         /// </summary>
-        /// <param xname="clave">parameters: key name</param>
+        /// <param name="clave">parameters: key name</param>
         public string DeleteKey(ref Clave_reg clave)
         {
             try
@@ -177,7 +177,7 @@ namespace xCore.Manage
         /// <summary>
         /// retorna la cantidad de subclaves de la clave
         /// </summary>
-        /// <param xname="clave"></param>
+        /// <param name="clave"></param>
         /// <returns></returns>
         public int SubKeyCount(ref Clave_reg clave)
         {
@@ -227,7 +227,7 @@ namespace xCore.Manage
         /// <summary>
         /// Lista las subclaves de una clave
         /// </summary>
-        /// <param xname="clave">clave__reg</param>
+        /// <param name="clave">clave__reg</param>
         public string[] devolver_lista_subclaves(ref Clave_reg clave)
         {
             Microsoft.Win32.RegistryKey rk = clave.Key;
@@ -242,8 +242,8 @@ namespace xCore.Manage
         /// <summary>
         /// Shows the error message
         /// </summary>
-        /// <param xname="e">e as an Exception</param>
-        /// <param xname="Title">Title of the messagebar</param>
+        /// <param name="e">e as an Exception</param>
+        /// <param name="Title">Title of the messagebar</param>
         private void ShowErrorMessage(Exception e, string Title)
         {
         }

@@ -10,18 +10,17 @@ namespace xCore.Manage
         /// <summary>
         /// Crea un fichero xml de planificacion de backup
         /// </summary>
-        /// <param xname="rutaFichero">Ruta completa del fichero .bak</param>
-        /// <param xname="backupDeviceName">Nombre del backup device para la planificacion en la base de datos</param>
-        /// <param xname="cadenaConexion">Cadena de conexion a la bdd de la aplicacion a restaurar StoreControl</param>
-        /// <param xname="rutaFicheroXML">Ruta completa del xml donde se va a escribir</param>
+        /// <param name="rutaFichero">Ruta completa del fichero .bak</param>
+        /// <param name="backupDeviceName">Nombre del backup device para la planificacion en la base de datos</param>
+        /// <param name="cadenaConexion">Cadena de conexion a la bdd de la aplicacion a restaurar StoreControl</param>
+        /// <param name="rutaFicheroXML">Ruta completa del xml donde se va a escribir</param>
         public uRetorno XML_planificacion_backup(
                                                 string rutaFichero,
                                                 string backupDeviceName,
                                                 string cadenaConexion,
                                                 string rutaFicheroXML)
         {
-            //UK
-            xCore.uRetorno uk = new xCore.uRetorno();
+            xCore.uRetorno ret = new xCore.uRetorno();
             // Create dom Document
             try
             {
@@ -51,23 +50,23 @@ namespace xCore.Manage
                 root.AppendChild(appElement);
 
                 //Creamos el fichero xml
-                uk = Save_XML(ref doc, rutaFicheroXML);
+                ret = Save_XML(ref doc, rutaFicheroXML);
             }
             catch (Exception e)
             {
-                uk.Correcto = false;
-                uk.Mensaje = "Error al Intentar Generar  XML de Planificacion Restauracion Backup: " + e.ToString();
+                ret.Correcto = false;
+                ret.Mensaje = "Error al Intentar Generar  XML de Planificacion Restauracion Backup: " + e.ToString();
             }
-            return uk;
+            return ret;
         }
 
         /// <summary>
         /// Genera un XML "app-settings"
         /// </summary>
-        /// <param xname="bdd" >bdd Nombre de la base de datos</param>
-        /// <param xname="rutaFichero">rutaFichero Ruta donde se ejecutan los backups</param>
-        /// <param xname="backupDeviceName">backupDeviceName Nombre usado en la base para crear el fichero backup</param>
-        /// <param xname="cadenaConexion">cadenaConexion Cadena de conexion del componente a aplicar el backup</param>
+        /// <param name="bdd" >bdd Nombre de la base de datos</param>
+        /// <param name="rutaFichero">rutaFichero Ruta donde se ejecutan los backups</param>
+        /// <param name="backupDeviceName">backupDeviceName Nombre usado en la base para crear el fichero backup</param>
+        /// <param name="cadenaConexion">cadenaConexion Cadena de conexion del componente a aplicar el backup</param>
         /// <returns>XmlElement valor</returns>
         public XmlElement generateXMLbackupPlan(
                                         ref XmlElement restParam,   // XmlElement con el contenido del backup a realizar
@@ -89,12 +88,11 @@ namespace xCore.Manage
         /// <summary>
         /// Guarda un fichero XMLDOCUMEENT en disco
         /// </summary>
-        /// <param xname="xmlIN" >Fichero XMLDOCUMENT</param>
-        /// <param xname="rufaFichero">Ruta completa del fichero donde se guardara el xmldocument</param>
+        /// <param name="xmlIN" >Fichero XMLDOCUMENT</param>
+        /// <param name="rufaFichero">Ruta completa del fichero donde se guardara el xmldocument</param>
         /// <returns>XmlElement valor</returns>
         public xCore.uRetorno Save_XML(ref XmlDocument xmlIN, string rufaFichero)
         {
-            //UK
             xCore.uRetorno ret = new xCore.uRetorno();
             try
             {
@@ -113,12 +111,11 @@ namespace xCore.Manage
         /// <summary>
         /// Lee un fichero XML y lo guarda en una variable XmlDocument
         /// </summary>
-        /// <param xname="rufaFichero">Ruta Completa fichero XML de entrada</param>
-        /// <param xname="xmlOUT">Nodo xml Documento Xml devuelto</param> 
+        /// <param name="rufaFichero">Ruta Completa fichero XML de entrada</param>
+        /// <param name="xmlOUT">Nodo xml Documento Xml devuelto</param> 
         /// <returns>XmlElement valor</returns>
         public xCore.uRetorno LeerFicheroXML(string rufaFichero, ref XmlDocument xmlOUT)
         {
-            //UK
             xCore.uRetorno ret = new xCore.uRetorno();
             // create a new Xml Document
             try
@@ -145,9 +142,9 @@ namespace xCore.Manage
         /// <summary>
         /// Devuelve un clave xml en formato string
         /// </summary>
-        /// <param xname="doc">XmlDocument con el fichero xml</param>
-        /// <param xname="clave">String Ruta de la clave =>seccion/subSeccion/subsubSeccion... etc</param>
-        /// <param xname="atributo">Atributo de la clave es el contenedor del valor</param>
+        /// <param name="doc">XmlDocument con el fichero xml</param>
+        /// <param name="clave">String Ruta de la clave =>seccion/subSeccion/subsubSeccion... etc</param>
+        /// <param name="atributo">Atributo de la clave es el contenedor del valor</param>
         /// <returns>XmlElement valor</returns>
         public static string xmlNodeGetValue(ref XmlDocument doc, string clave, string atributo)
         {
