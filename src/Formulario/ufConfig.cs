@@ -51,7 +51,6 @@ namespace xCore.Formulario
 
             propertyGrid_Modulo.PropertySort = PropertySort.Categorized;
             propertyGrid_Modulo.SelectedObject = genericConfigModule_;
-            uGridPropertyManage upm = new uGridPropertyManage(genericConfigModule_);
         }
 
         private void F_Config_Load(object sender, EventArgs e)

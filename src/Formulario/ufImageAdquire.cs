@@ -180,9 +180,8 @@ namespace xCore.Formulario
         {
             // captura una imagen a través de la webcam, deshabilita el formulario hasta que no termine de procesar la imagen
             this.Enabled = false;
-            // Mode 0 matches ufWebCamCapture.enumModoForm.unicoModoGenerico; metodoCallBack
-            // receives both the chosen image and the cancel notice.
-            uParametroForm param = new uParametroForm(0, "Web Foto", false, true, new uParametroForm.Delegado_CallBack_Form(metodoCallBack));
+            // metodoCallBack receives both the chosen image and the cancel notice.
+            uParametroForm param = new uParametroForm((int)ufWebCamCapture.enumModoForm.unicoModoGenerico, "Web Foto", false, true, new uParametroForm.Delegado_CallBack_Form(metodoCallBack));
             ufWebCamCapture w = new ufWebCamCapture(param, this.webCamWidth, this.webCamHeight, devIDNum);
             // Shown non-modally; this form stays disabled until metodoCallBack restores Enabled
             // from formEnabled.
@@ -227,8 +226,8 @@ namespace xCore.Formulario
             // emitimos evento a la clase que ha llamado y cerramos el formulario
             if (this.paramForm.Deleg_param_retorn != null && imagen != null)
             {
-                // emite un evento con valor -1, objeto pasado la imagen
-                uParametroForm paramRet = new uParametroForm(-1, this.paramForm.descripcion, false, true, null);
+                // emite un evento con valor GenericCall, objeto pasado la imagen
+                uParametroForm paramRet = new uParametroForm((int)enumModoForm.GenericCall, this.paramForm.descripcion, false, true, null);
                 paramRet.Objeto = imagen;
                 this.paramForm.Deleg_param_retorn(paramRet);
             }

@@ -189,7 +189,7 @@ namespace xCore.Formulario
         /// <summary>
         /// Evento que se emite cuando se cierra el formulario
         /// </summary>
-        private void uWebCamCapture_FormClosing(object sender, FormClosingEventArgs e)
+        private void ufWebCamCapture_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Regulamos el acceso a la camara	    
             if (workEnded == false && threadCamRefres != null && threadCamRefres.IsAlive)
@@ -324,7 +324,6 @@ namespace xCore.Formulario
             {
                 Bitmap newBitmap = null;
                 IntPtr imagePtr = IntPtr.Zero;
-                MemoryStream ms = new MemoryStream(20000);
                 try
                 {
                     // With no camera, cam is null and this throws on each pass; the catch keeps
@@ -338,8 +337,6 @@ namespace xCore.Formulario
 
                     // volteamos la imagen verticalmente
                     newBitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
-
-                    ms.Position = 10;
 
                     // The preview belongs to the UI thread: it is set there through Invoke, and the
                     // frame it replaces is released.
@@ -563,7 +560,7 @@ namespace xCore.Formulario
             this.MinimumSize = new Size(510, 320);
             this.Name = "ufWebCamCapture";
             this.Text = "ufWebCamCapture";
-            this.FormClosing += new FormClosingEventHandler(this.uWebCamCapture_FormClosing);
+            this.FormClosing += new FormClosingEventHandler(this.ufWebCamCapture_FormClosing);
             this.Load += new EventHandler(this.ufWebCamCapture_Load);
             ((ISupportInitialize)this.picBox_Imagen).EndInit();
             this.splitContainer.Panel1.ResumeLayout(false);
