@@ -26,7 +26,7 @@ namespace xCore.Formulario
             this.tabBackup = new System.Windows.Forms.TabPage();
             this.btn_BrowseRutaPrincipalRestaurar = new System.Windows.Forms.Button();
             this.txt_RutaPrincipalRestaurar = new System.Windows.Forms.TextBox();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.chk_RestaurarSistemaPrincipal = new System.Windows.Forms.CheckBox();
             this.btn_RestaurarBackup = new System.Windows.Forms.Button();
             this.btn_BrowseRutaPrincipalGenerar = new System.Windows.Forms.Button();
             this.txt_RutaPrincipalGenerar = new System.Windows.Forms.TextBox();
@@ -99,7 +99,7 @@ namespace xCore.Formulario
             // 
             this.tabBackup.Controls.Add(this.btn_BrowseRutaPrincipalRestaurar);
             this.tabBackup.Controls.Add(this.txt_RutaPrincipalRestaurar);
-            this.tabBackup.Controls.Add(this.checkBox1);
+            this.tabBackup.Controls.Add(this.chk_RestaurarSistemaPrincipal);
             this.tabBackup.Controls.Add(this.btn_RestaurarBackup);
             this.tabBackup.Controls.Add(this.btn_BrowseRutaPrincipalGenerar);
             this.tabBackup.Controls.Add(this.txt_RutaPrincipalGenerar);
@@ -132,15 +132,15 @@ namespace xCore.Formulario
             this.txt_RutaPrincipalRestaurar.Size = new System.Drawing.Size(286, 20);
             this.txt_RutaPrincipalRestaurar.TabIndex = 13;
             // 
-            // checkBox1
+            // chk_RestaurarSistemaPrincipal
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(16, 187);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(152, 17);
-            this.checkBox1.TabIndex = 12;
-            this.checkBox1.Text = "Backup uSistema Principal";
-            this.checkBox1.UseVisualStyleBackColor = true;
+            this.chk_RestaurarSistemaPrincipal.AutoSize = true;
+            this.chk_RestaurarSistemaPrincipal.Location = new System.Drawing.Point(16, 187);
+            this.chk_RestaurarSistemaPrincipal.Name = "chk_RestaurarSistemaPrincipal";
+            this.chk_RestaurarSistemaPrincipal.Size = new System.Drawing.Size(152, 17);
+            this.chk_RestaurarSistemaPrincipal.TabIndex = 12;
+            this.chk_RestaurarSistemaPrincipal.Text = "Backup uSistema Principal";
+            this.chk_RestaurarSistemaPrincipal.UseVisualStyleBackColor = true;
             // 
             // btn_RestaurarBackup
             // 
@@ -253,7 +253,7 @@ namespace xCore.Formulario
         private System.Windows.Forms.Button btn_RestaurarBackup;
         private System.Windows.Forms.Button btn_BrowseRutaPrincipalRestaurar;
         private System.Windows.Forms.TextBox txt_RutaPrincipalRestaurar;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox chk_RestaurarSistemaPrincipal;
         private System.Windows.Forms.TabPage tabModulo;
         private System.Windows.Forms.PropertyGrid propertyGrid_Modulo;
     }
