@@ -343,8 +343,8 @@ namespace xCore
         { }
 
         /// <summary>
-        /// Only the id is set; every other string field stays null, so both indexers throw for
-        /// those fields until they are filled in.
+        /// Only the id is set; every other string field stays null, which both indexers give as
+        /// "" until it is filled in.
         /// </summary>
         public uCentro(string idCentro_)
         {
